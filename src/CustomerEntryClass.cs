@@ -2,8 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using System.Xml.Serialization;

@@ -8,7 +8,6 @@ using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
-using Android.Webkit;
 using Android.Widget;
 using Android.OS;
 using Android.Graphics;

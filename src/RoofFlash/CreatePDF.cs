@@ -8,9 +8,7 @@ using Java.IO;
 using iTextSharp.text.pdf.draw;
 using Android.OS;
 using Android.Content;
-using Android.Database;
 using Android.Graphics;
-using Java.Net;
 using Android.Content.Res;
 
 namespace RoofFlash

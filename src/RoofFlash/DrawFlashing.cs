@@ -5,8 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

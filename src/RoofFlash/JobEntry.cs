@@ -4,13 +4,11 @@ using System.IO;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Hardware;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using GestureDetector;
 using System.Xml.Serialization;
 
 namespace RoofFlash

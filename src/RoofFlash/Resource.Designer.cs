@@ -48,6 +48,69 @@ namespace RoofFlash {
 		
 		public partial class Id {
 			
+			// aapt resource value: 0x7f06006f
+			public const int EditTextImageName = 2131099759;
+			
+			// aapt resource value: 0x7f060070
+			public const int Jobedit = 2131099760;
+			
+			// aapt resource value: 0x7f060071
+			public const int Save = 2131099761;
+			
+			// aapt resource value: 0x7f060072
+			public const int ScrollView1_ = 2131099762;
+			
+			// aapt resource value: 0x7f060073
+			public const int TextJob = 2131099763;
+			
+			// aapt resource value: 0x7f060074
+			public const int TextSelectExistingJob = 2131099764;
+			
+			// aapt resource value: 0x7f060075
+			public const int btnDelete = 2131099765;
+			
+			// aapt resource value: 0x7f060076
+			public const int btnDeleteFile = 2131099766;
+			
+			// aapt resource value: 0x7f060077
+			public const int btnDraw = 2131099767;
+			
+			// aapt resource value: 0x7f060078
+			public const int btnEdit = 2131099768;
+			
+			// aapt resource value: 0x7f060079
+			public const int btnEditC = 2131099769;
+			
+			// aapt resource value: 0x7f06007a
+			public const int btnEditFile = 2131099770;
+			
+			// aapt resource value: 0x7f06007b
+			public const int btnEditP = 2131099771;
+			
+			// aapt resource value: 0x7f06007c
+			public const int btnEmail = 2131099772;
+			
+			// aapt resource value: 0x7f06007d
+			public const int btnJob = 2131099773;
+			
+			// aapt resource value: 0x7f06007e
+			public const int btnPlans = 2131099774;
+			
+			// aapt resource value: 0x7f06007f
+			public const int btnReturn = 2131099775;
+			
+			// aapt resource value: 0x7f060080
+			public const int btnSave = 2131099776;
+			
+			// aapt resource value: 0x7f060081
+			public const int btnSaveAndReturn = 2131099777;
+			
+			// aapt resource value: 0x7f060082
+			public const int btnSaveAnother = 2131099778;
+			
+			// aapt resource value: 0x7f060083
+			public const int btnSendEmail = 2131099779;
+			
 			// aapt resource value: 0x7f060007
 			public const int btn_DeleteAllFlashingsForJob = 2131099655;
 			
@@ -99,8 +162,32 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f06001e
 			public const int btn_SendEmail = 2131099678;
 			
+			// aapt resource value: 0x7f060084
+			public const int button1 = 2131099780;
+			
+			// aapt resource value: 0x7f060085
+			public const int buttonSave = 2131099781;
+			
+			// aapt resource value: 0x7f060086
+			public const int editDate = 2131099782;
+			
+			// aapt resource value: 0x7f060087
+			public const int editDateReq = 2131099783;
+			
+			// aapt resource value: 0x7f060088
+			public const int editDelivery = 2131099784;
+			
+			// aapt resource value: 0x7f060089
+			public const int editMobile = 2131099785;
+			
+			// aapt resource value: 0x7f06008a
+			public const int editOrder = 2131099786;
+			
 			// aapt resource value: 0x7f06000c
 			public const int editText = 2131099660;
+			
+			// aapt resource value: 0x7f06008b
+			public const int editText1 = 2131099787;
 			
 			// aapt resource value: 0x7f06002f
 			public const int editTextA = 2131099695;
@@ -219,14 +306,29 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f060017
 			public const int horrizontalLine = 2131099671;
 			
+			// aapt resource value: 0x7f06008c
+			public const int horrizontalLineNo2 = 2131099788;
+			
 			// aapt resource value: 0x7f060020
 			public const int imageBitmapFromGridView = 2131099680;
+			
+			// aapt resource value: 0x7f06008d
+			public const int imageFlashingGridViewPath = 2131099789;
+			
+			// aapt resource value: 0x7f06008e
+			public const int jobSpinner = 2131099790;
 			
 			// aapt resource value: 0x7f06000a
 			public const int scrollView1 = 2131099658;
 			
+			// aapt resource value: 0x7f06008f
+			public const int spinJobNo = 2131099791;
+			
 			// aapt resource value: 0x7f060003
 			public const int spinner = 2131099651;
+			
+			// aapt resource value: 0x7f060090
+			public const int spinnerJobNo = 2131099792;
 			
 			// aapt resource value: 0x7f060005
 			public const int spinnerJobNumberForEditing = 2131099653;
@@ -236,6 +338,12 @@ namespace RoofFlash {
 			
 			// aapt resource value: 0x7f06005c
 			public const int spinnerMeasurements = 2131099740;
+			
+			// aapt resource value: 0x7f060091
+			public const int spinnerNumber = 2131099793;
+			
+			// aapt resource value: 0x7f060092
+			public const int spinnerNumberEdit = 2131099794;
 			
 			// aapt resource value: 0x7f06002e
 			public const int textA = 2131099694;
@@ -258,6 +366,12 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f060032
 			public const int textC = 2131099698;
 			
+			// aapt resource value: 0x7f060093
+			public const int textCCs = 2131099795;
+			
+			// aapt resource value: 0x7f060094
+			public const int textCCs1 = 2131099796;
+			
 			// aapt resource value: 0x7f06004c
 			public const int textCity = 2131099724;
 			
@@ -273,6 +387,9 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f06005d
 			public const int textCompany = 2131099741;
 			
+			// aapt resource value: 0x7f060095
+			public const int textCon1 = 2131099797;
+			
 			// aapt resource value: 0x7f06001f
 			public const int textConfirmation = 2131099679;
 			
@@ -284,6 +401,9 @@ namespace RoofFlash {
 			
 			// aapt resource value: 0x7f06000f
 			public const int textDateReq = 2131099663;
+			
+			// aapt resource value: 0x7f060096
+			public const int textDelivery = 2131099798;
 			
 			// aapt resource value: 0x7f060013
 			public const int textDeliveryInstructions = 2131099667;
@@ -299,6 +419,9 @@ namespace RoofFlash {
 			
 			// aapt resource value: 0x7f060069
 			public const int textFax = 2131099753;
+			
+			// aapt resource value: 0x7f060097
+			public const int textGenerateJobNo = 2131099799;
 			
 			// aapt resource value: 0x7f060021
 			public const int textGeneratedJobNo = 2131099681;
@@ -324,8 +447,14 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f06006b
 			public const int textMobile = 2131099755;
 			
+			// aapt resource value: 0x7f060098
+			public const int textNOOF = 2131099800;
+			
 			// aapt resource value: 0x7f06003c
 			public const int textNoOf = 2131099708;
+			
+			// aapt resource value: 0x7f060099
+			public const int textOrder = 2131099801;
 			
 			// aapt resource value: 0x7f060011
 			public const int textOrdered = 2131099665;
@@ -345,6 +474,12 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f060028
 			public const int textRoofType = 2131099688;
 			
+			// aapt resource value: 0x7f06009a
+			public const int textSE = 2131099802;
+			
+			// aapt resource value: 0x7f06009b
+			public const int textSE1 = 2131099803;
+			
 			// aapt resource value: 0x7f060045
 			public const int textSelectExistingJob = 2131099717;
 			
@@ -363,11 +498,26 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f060000
 			public const int textTitle = 2131099648;
 			
+			// aapt resource value: 0x7f06009c
+			public const int textTitleFlashingFiles = 2131099804;
+			
+			// aapt resource value: 0x7f06009d
+			public const int textTitleVersion = 2131099805;
+			
 			// aapt resource value: 0x7f06006d
 			public const int textUpdate = 2131099757;
 			
 			// aapt resource value: 0x7f06005a
 			public const int textVersion = 2131099738;
+			
+			// aapt resource value: 0x7f06009e
+			public const int textVersionTitle = 2131099806;
+			
+			// aapt resource value: 0x7f06009f
+			public const int textView1 = 2131099807;
+			
+			// aapt resource value: 0x7f0600a0
+			public const int textView2 = 2131099808;
 			
 			// aapt resource value: 0x7f060034
 			public const int textX = 2131099700;
@@ -381,6 +531,12 @@ namespace RoofFlash {
 			// aapt resource value: 0x7f060065
 			public const int textZipCode = 2131099749;
 			
+			// aapt resource value: 0x7f0600a1
+			public const int tvFooter = 2131099809;
+			
+			// aapt resource value: 0x7f0600a2
+			public const int tvTitle = 2131099810;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -392,16 +548,16 @@ namespace RoofFlash {
 		public partial class Layout {
 			
 			// aapt resource value: 0x7f030000
-			public const int drawflashing = 2130903040;
+			public const int DrawFlashing = 2130903040;
 			
 			// aapt resource value: 0x7f030001
-			public const int editflash = 2130903041;
+			public const int EditFlash = 2130903041;
 			
 			// aapt resource value: 0x7f030002
-			public const int EmailLayout = 2130903042;
+			public const int Email = 2130903042;
 			
 			// aapt resource value: 0x7f030003
-			public const int Flashings = 2130903043;
+			public const int editFlashing = 2130903043;
 			
 			// aapt resource value: 0x7f030004
 			public const int JobEntry = 2130903044;

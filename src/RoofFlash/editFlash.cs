@@ -4,13 +4,10 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using Java.Text;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 

@@ -12,7 +12,6 @@ using Android.Net;
 
 using System.IO;
 using System.Xml.Serialization;
-using Android.Database;
 using RoofFlash.Resources.Values;
 
 namespace RoofFlash.Resources.Values
