@@ -172,7 +172,9 @@ namespace RoofFlash
                                 cb.EndText();
                                 try
                                 {
-                                    iTextSharp.text.Image im1 = iTextSharp.text.Image.GetInstance(picPath);
+                                    // The path is resolved against the current directory first: the library reads a
+                                    // relative path as a Windows path.
+                                    iTextSharp.text.Image im1 = iTextSharp.text.Image.GetInstance(System.IO.Path.GetFullPath(picPath));
                                     // Keeps the 96-point picture below the top margin: 792 - 30 -
                                     // 96 = 666.
                                     if (setY > landscapewidth - documentTopMargin - pictureHeight)

@@ -33,7 +33,7 @@ namespace RoofFlash
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(CompanyManagementInfo));
-				StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Company Info/CompanyInfo.xml");
+				StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 				cmpinfo = (CompanyManagementInfo)serializer.Deserialize(reader);
 
 				reader.Close();
@@ -41,9 +41,9 @@ namespace RoofFlash
 
 			catch
 			{
-				if (File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Company Info/CompanyInfo.xml"))
+				if (File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml"))
 				{
-					File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Company Info/CompanyInfo.xml");
+					File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 				}
 			}
             SetContentView (Resource.Layout.DrawFlashing);
@@ -62,7 +62,7 @@ namespace RoofFlash
 			Variables.FilesInDirectory = 0;
 			string pathHead = Android.OS.Environment.ExternalStorageDirectory.Path;
 			// Drawings are kept in one folder for each unit of measure.
-			pathHead = pathHead + "/documents/JallaRen/Images/" + cmpinfo.UOM + "/";
+			pathHead = pathHead + "/documents/ExactFlashing/Images/" + cmpinfo.UOM + "/";
 			DirectoryInfo dir = new DirectoryInfo(pathHead);
 			if(dir.Exists){
 			foreach (FileInfo file in dir.GetFiles("*.png*", SearchOption.TopDirectoryOnly))
@@ -124,7 +124,7 @@ namespace RoofFlash
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(CompanyManagementInfo));
-				StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Company Info/CompanyInfo.xml");
+				StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 				cmpinfo = (CompanyManagementInfo)serializer.Deserialize(reader);
 
 				reader.Close();
@@ -132,13 +132,13 @@ namespace RoofFlash
 
 			catch
 			{
-				if (File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Company Info/CompanyInfo.xml"))
+				if (File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml"))
 				{
-					File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Company Info/CompanyInfo.xml");
+					File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 				}
 			}
                 context = c;
-				sddCardPathHead = sddCardPathHead + "/documents/JallaRen/Images/" + cmpinfo.UOM + "/";
+				sddCardPathHead = sddCardPathHead + "/documents/ExactFlashing/Images/" + cmpinfo.UOM + "/";
 				DirectoryInfo dir = new DirectoryInfo(sddCardPathHead);
 				if(dir.Exists){
 				ImageFilesInDir.Clear();

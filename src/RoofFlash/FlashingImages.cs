@@ -1011,9 +1011,9 @@ namespace RoofFlash
                         aDBL = aDBLReturn;
                     }
 
-                    // Check is set by each visible box in turn in the order A, B, C, X, Y, Z. Its
-                    // final value is whatever the last box handled left it as. If every box is
-                    // hidden, check stays false and no drawing is made.
+                    // Check is set by each visible box in turn in the order A, B, C, X, Y, Z. A box
+                    // that does not parse ends the save at once. If every box is hidden, check
+                    // stays false and no drawing is made.
                     if (DefiningEveryThing.editTextA.Text != "")
                     {
                         check = true;
@@ -1024,6 +1024,7 @@ namespace RoofFlash
                 {
                     check = false;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in Box 'A', Failed to Save File").SetPositiveButton("OK", (s, ev) => { }).Show();
+                    return;
                 }
             }
 
@@ -1071,6 +1072,7 @@ namespace RoofFlash
                 {
                     check = false;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in Box 'B', Failed to Save File").SetPositiveButton("OK", (s, ev) => { }).Show();
+                    return;
                 }
             }
             if (DefiningEveryThing.C == false)
@@ -1115,6 +1117,7 @@ namespace RoofFlash
                 {
                     check = false;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in Box 'C', Failed to Save File").SetPositiveButton("OK", (s, ev) => { }).Show();
+                    return;
                 }
             }
             if (DefiningEveryThing.X == false)
@@ -1160,6 +1163,7 @@ namespace RoofFlash
                 {
                     check = false;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in Box 'X', Failed to Save File").SetPositiveButton("OK", (s, ev) => { }).Show();
+                    return;
                 }
             }
             if (DefiningEveryThing.Y == false)
@@ -1205,6 +1209,7 @@ namespace RoofFlash
                 {
                     check = false;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in Box 'Y', Failed to Save File").SetPositiveButton("OK", (s, ev) => { }).Show();
+                    return;
                 }
             }
             if (DefiningEveryThing.Z == false)
@@ -1246,6 +1251,7 @@ namespace RoofFlash
                 {
                     check = false;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in Box 'Z', Failed to Save File").SetPositiveButton("OK", (s, ev) => { }).Show();
+                    return;
                 }
             }
             // The template is the XML that matches the image name, built by the caller into
@@ -1566,7 +1572,7 @@ namespace RoofFlash
             // runs.
             if (DefiningEveryThing.writeDxf == null)
             {
-                DefiningEveryThing.writeDxf = new StreamWriter(Variables.dxfFilename, true); //initial setup
+                DefiningEveryThing.writeDxf = new StreamWriter(Variables.dxfFilename, false); //initial setup: a new drawing replaces the old one
             }
             if (count == 0)//Just a point
             {

@@ -63,10 +63,10 @@ namespace RoofFlash
 				ArrayAdapter<string> adapterJobNo = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, items);
 
 				string pathHead = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string JobNumberInDirectory = System.IO.Path.Combine(pathHead + "/documents/JallaRen/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
+				string JobNumberInDirectory = System.IO.Path.Combine(pathHead + "/documents/ExactFlashing/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
 
 				string pathHead2 = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string DefaultDirectory = System.IO.Path.Combine(pathHead2 + "/documents/JallaRen");
+				string DefaultDirectory = System.IO.Path.Combine(pathHead2 + "/documents/ExactFlashing");
 
 
 				// The string comparison always holds because both sides are built the same way;
@@ -140,7 +140,7 @@ namespace RoofFlash
 			List<string> items = new List<string>();
 
 			// Throws if the Jobs folder does not exist; each subfolder name is one job number.
-			DirectoryInfo dir = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/JallaRen/Jobs/");
+			DirectoryInfo dir = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/");
 			string fileName;
 			foreach (DirectoryInfo file in dir.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
 			{
@@ -200,11 +200,11 @@ namespace RoofFlash
 				}
 				GlobalVariables.EditBeenClicked = true;
 				string pathHead6 = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string JobNumberInDirectory = System.IO.Path.Combine(pathHead6 + "/documents/JallaRen/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
+				string JobNumberInDirectory = System.IO.Path.Combine(pathHead6 + "/documents/ExactFlashing/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
 
 
 				string pathHead5 = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string DefaultDirectory = System.IO.Path.Combine(pathHead5 + "/documents/JallaRen");
+				string DefaultDirectory = System.IO.Path.Combine(pathHead5 + "/documents/ExactFlashing");
 
 
 
@@ -298,10 +298,10 @@ namespace RoofFlash
 				startup.TextSize = 28;
 
 				string pathHead = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string JobNumberInDirectory = System.IO.Path.Combine(pathHead + "/documents/JallaRen/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
+				string JobNumberInDirectory = System.IO.Path.Combine(pathHead + "/documents/ExactFlashing/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
 
 				string pathHead2 = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string DefaultDirectory = System.IO.Path.Combine(pathHead2 + "/documents/JallaRen");
+				string DefaultDirectory = System.IO.Path.Combine(pathHead2 + "/documents/ExactFlashing");
 
 				// Paths are captured now, but the selection is read again when Yes is pressed.
 				new AlertDialog.Builder(this)
@@ -392,10 +392,10 @@ namespace RoofFlash
 				}
 
 				string pathHead = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string JobNumberInDirectory = System.IO.Path.Combine(pathHead + "/documents/JallaRen/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
+				string JobNumberInDirectory = System.IO.Path.Combine(pathHead + "/documents/ExactFlashing/Jobs/" + GlobalVariables.spinJobNumbers.SelectedItem.ToString());
 
 				string pathHead2 = Android.OS.Environment.ExternalStorageDirectory.Path;
-				string DefaultDirectory = System.IO.Path.Combine(pathHead2 + "/documents/JallaRen");
+				string DefaultDirectory = System.IO.Path.Combine(pathHead2 + "/documents/ExactFlashing");
 
 
 				new AlertDialog.Builder(this)
