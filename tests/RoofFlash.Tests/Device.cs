@@ -49,7 +49,7 @@ namespace RoofFlash.Tests
             };
             start.Environment["http_proxy"] = proxy;
             using Process app = Process.Start(start);
-            app.StandardInput.Write(commands.Replace("\n        ", "\n").Trim() + "\n");
+            app.StandardInput.Write(string.Join("\n", commands.Split('\n').Select(l => l.Trim())) + "\n");
             app.StandardInput.Close();
             string screen = app.StandardOutput.ReadToEnd();
             Assert.True(app.WaitForExit(60000));
@@ -64,6 +64,16 @@ namespace RoofFlash.Tests
         public static string View(string screen, string id)
         {
             return Last(screen).Split('\n').First(l => l.StartsWith(id + " ", StringComparison.Ordinal));
+        }
+
+        /// <summary>Commands that switch the company to MM, once the app has made its folders.</summary>
+        public static string Millimetres
+        {
+            get
+            {
+                int mm = Directory.GetDirectories(App + "Images").Select(Path.GetFileName).ToList().IndexOf("MM");
+                return "tap btnEditC\npick spinnerMeasurements " + mm + "\ntap btn_Save\npress OK";
+            }
         }
 
         /// <summary>Where the app's grid shows a shape: the unit folder's order, as the app reads it.</summary>
