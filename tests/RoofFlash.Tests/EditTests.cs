@@ -1,0 +1,99 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace RoofFlash.Tests
+{
+    public class EditTests
+    {
+        /// <summary>A job J1 holding two Apron flashings, 001 (A 100) and 002 (A 10), and the index of 001 in the edit list.</summary>
+        static int TwoFlashings(Device device)
+        {
+            device.Run(@"
+                press OK
+                tap btnJob
+                type editText1 J1
+                tap buttonSave
+                press OK");
+            device.Run(@"
+                tap btnDraw
+                pick gridview " + Device.GridIndex("English", "Apron_AB.png") + @"
+                type editTextA 100
+                type editTextB 50
+                type editTextLength 10
+                tap btnSaveAnother
+                press OK
+                type editTextA 10
+                type editTextB 5
+                type editTextLength 20
+                tap btnSaveAnother");
+            return new DirectoryInfo(Device.App + "Jobs/J1").GetFiles("*.xml*").ToList().FindIndex(f => f.Name == "Apron_001.xml");
+        }
+
+        [Fact]
+        public void EditingAFlashingReplacesItsRecordAndItsDrawing()
+        {
+            using var device = new Device(Device.ServerFiles);
+            int first = TwoFlashings(device);
+            string screen = device.Run("tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnEditFile\ntype editTextA 200\ntap btnSaveAnother\npress OK");
+
+            Assert.Contains("spinnerNumberEdit Spinner [", screen);
+            Assert.Contains("Apron_002.xml", Device.View(screen.Substring(0, screen.IndexOf("> tap btnEditFile")), "spinnerNumberEdit"));
+            string form = screen.Substring(screen.IndexOf("> tap btnEditFile"), screen.IndexOf("> type editTextA") - screen.IndexOf("> tap btnEditFile"));
+            Assert.Contains("editTextA EditText \"100\"", form);
+            Assert.Contains("editTextLength EditText \"10\"", form);
+            Assert.Contains("imageFlashingGridViewPath ImageView Apron_AB.png", form);
+            Assert.Contains("jobSpinner Spinner [*J1] (disabled)", form);
+            Assert.Contains("btnSaveAnother Button \"Save\"", form);
+            Assert.Contains("btnSaveAndReturn Button \"Save and Return\" (gone)", form);
+            Assert.Contains("== Edit/Delete a Flashing", Device.Last(screen));
+
+            Assert.Contains("<A>200</A>", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.xml"));
+            string dxf = File.ReadAllText(Device.App + "Jobs/J1/Apron_001.dxf");
+            Assert.Single(Regex.Matches(dxf, "\nHEADER\n"));
+            Assert.Single(Regex.Matches(dxf, "\nEOF\n"));
+            Assert.Contains("\n 20\n200\n", dxf);
+            Assert.Contains("<A>10</A>", File.ReadAllText(Device.App + "Jobs/J1/Apron_002.xml"));
+        }
+
+        [Fact]
+        public void DeletingAFlashingRemovesItsRecordDrawingAndListEntry()
+        {
+            using var device = new Device(Device.ServerFiles);
+            int first = TwoFlashings(device);
+            string screen = device.Run("tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnDeleteFile\npress Yes");
+
+            Assert.Contains("-- dialog Warning: Are You Sure You Would Like To Erase This Flashing [Yes] [No]", screen);
+            Assert.Equal("spinnerNumberEdit Spinner [*Apron_002.xml]", Device.View(screen, "spinnerNumberEdit"));
+            Assert.False(File.Exists(Device.App + "Jobs/J1/Apron_001.xml"));
+            Assert.False(File.Exists(Device.App + "Jobs/J1/Apron_001.dxf"));
+            Assert.True(File.Exists(Device.App + "Jobs/J1/Apron_002.dxf"));
+        }
+
+        [Fact]
+        public void DeletingAJobAsksFirstAndYesRemovesItsFolder()
+        {
+            using var device = new Device(Device.ServerFiles);
+            TwoFlashings(device);
+            string screen = device.Run("tap btnPlans\ntap btnDelete\npress No");
+            Assert.Contains("-- dialog Warning: Are You Sure You Would Like To Erase This Job [Yes] [No]", screen);
+            Assert.True(Directory.Exists(Device.App + "Jobs/J1"));
+
+            screen = device.Run("tap btnPlans\ntap btnDelete\npress Yes\ntap btnEdit");
+            Assert.False(Directory.Exists(Device.App + "Jobs/J1"));
+            Assert.Contains("spinnerNumber Spinner []", Device.Last(screen));
+            Assert.Contains("-- dialog Error: There is No Job To Edit [OK]", Device.Last(screen));
+        }
+
+        [Fact]
+        public void AJobWithNoFlashingsSaysSo()
+        {
+            using var device = new Device(null);
+            string screen = device.Run("tap btnJob\ntype editText1 J9\ntap buttonSave\npress OK\ntap btnPlans\ntap btnEdit");
+
+            Assert.Contains("-- dialog Error: There are no Flashings For This Job [OK]", Device.Last(screen));
+            Assert.Contains("btnEditFile Button \"Edit File\" (gone)", Device.Last(screen));
+        }
+    }
+}
