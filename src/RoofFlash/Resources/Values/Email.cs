@@ -97,7 +97,7 @@ namespace RoofFlash.Resources.Values
                 StreamReader file = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml");
                 DataOnTheForm graph = new DataOnTheForm();
                 graph = (DataOnTheForm)serialization2.Deserialize(file);
-                EmailClassVariables.EditTextDate.Text = graph.Date;
+                // The date is left as it stands: the form offers today's date whichever job is picked.
                 EmailClassVariables.EditTextDateReq.Text = graph.DateRequired;
                 EmailClassVariables.EditTextOrder.Text = graph.OrderedBy;
                 EmailClassVariables.EditTextDelivery.Text  = graph.DeliveryInstructions;
