@@ -202,8 +202,8 @@ namespace Android
                 case "type":
                     if (view is TextView text)
                     {
-                        int at = line.IndexOf(arg, line.IndexOf("type", StringComparison.Ordinal) + 4, StringComparison.Ordinal) + arg.Length;
-                        text.Text = at < line.Length ? line.Substring(at + 1) : "";
+                        string rest = line.TrimStart().Substring(4).TrimStart();
+                        text.Text = rest.Length > arg.Length ? rest.Substring(arg.Length + 1) : "";
                     }
                     else Say(arg + " takes no text");
                     break;
