@@ -16,6 +16,18 @@ namespace RoofFlash.Tests
                 tap buttonSave
                 press OK";
 
+        /// <summary>A device with the shapes downloaded, job J1 made, and the company in that unit.</summary>
+        static Device WithJob(string unit)
+        {
+            var device = new Device(Device.ServerFiles);
+            device.Run(Job);
+            if (unit == "MM") device.Run(Device.Millimetres);
+            return device;
+        }
+
+        /// <summary>Commands that open the form of that shape from the main menu.</summary>
+        static string Draw(string unit, string png) { return "tap btnDraw\npick gridview " + Device.GridIndex(unit, png); }
+
         /// <summary>The VERTEX points of a drawing.</summary>
         static List<(double X, double Y)> Vertices(string dxf)
         {
@@ -36,11 +48,9 @@ namespace RoofFlash.Tests
         [Fact]
         public void AFlashingIsSavedAsARecordAndADrawing()
         {
-            using var device = new Device(Device.ServerFiles);
-            device.Run(Job);
+            using var device = WithJob("English");
             string screen = device.Run(@"
-                tap btnDraw
-                pick gridview " + Device.GridIndex("English", "Apron_AB.png") + @"
+                " + Draw("English", "Apron_AB.png") + @"
                 type editTextColor Red
                 type editTextCoating Zinc
                 type editTextThickness 0.55
@@ -68,7 +78,7 @@ namespace RoofFlash.Tests
             Near((0, 100), points[0]);
             Near((40.5, 100), points[1]);
 
-            screen = device.Run("tap btnDraw\npick gridview " + Device.GridIndex("English", "Valley_ABX.png"));
+            screen = device.Run(Draw("English", "Valley_ABX.png"));
             Assert.Contains("editTextColor EditText \"Red\"", screen);
             Assert.Contains("editTextRoofType EditText \"Corrugated\"", screen);
         }
@@ -85,12 +95,9 @@ namespace RoofFlash.Tests
         [Fact]
         public void ABoxHoldingNoNumberStopsTheSave()
         {
-            using var device = new Device(Device.ServerFiles);
-            device.Run(Job);
-            device.Run(Device.Millimetres);
+            using var device = WithJob("MM");
             string screen = device.Run(@"
-                tap btnDraw
-                pick gridview " + Device.GridIndex("MM", "Valley_ABX.png") + @"
+                " + Draw("MM", "Valley_ABX.png") + @"
                 type editTextA 12x
                 type editTextB 50
                 type editTextX 45
@@ -105,12 +112,9 @@ namespace RoofFlash.Tests
         [Fact]
         public void MillimetreBoxesTakeCmMmAndDegSuffixes()
         {
-            using var device = new Device(Device.ServerFiles);
-            device.Run(Job);
-            device.Run(Device.Millimetres);
+            using var device = WithJob("MM");
             device.Run(@"
-                tap btnDraw
-                pick gridview " + Device.GridIndex("MM", "Valley_ABX.png") + @"
+                " + Draw("MM", "Valley_ABX.png") + @"
                 type editTextA 12cm
                 type editTextB 50mm
                 type editTextX 45deg
@@ -130,11 +134,9 @@ namespace RoofFlash.Tests
         [Fact]
         public void ReferencesAreNumberedAfterATypedPrefix()
         {
-            using var device = new Device(Device.ServerFiles);
-            device.Run(Job);
+            using var device = WithJob("English");
             string screen = device.Run(@"
-                tap btnDraw
-                pick gridview " + Device.GridIndex("English", "Apron_AB.png") + @"
+                " + Draw("English", "Apron_AB.png") + @"
                 type editTextA 1
                 type editTextB 2
                 type editTextLength 10
@@ -160,11 +162,9 @@ namespace RoofFlash.Tests
         [Fact]
         public void ReturnWithALengthTypedAsksAndYesSaves()
         {
-            using var device = new Device(Device.ServerFiles);
-            device.Run(Job);
+            using var device = WithJob("English");
             string screen = device.Run(@"
-                tap btnDraw
-                pick gridview " + Device.GridIndex("English", "Apron_AB.png") + @"
+                " + Draw("English", "Apron_AB.png") + @"
                 type editTextA 1
                 type editTextB 2
                 type editTextLength 10
