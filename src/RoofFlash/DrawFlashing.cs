@@ -30,10 +30,11 @@ namespace RoofFlash
 
 			// A company file that cannot be read is deleted, and cmpinfo keeps its defaults, so
 			// UOM below takes the default value.
+			StreamReader reader = null;
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(CompanyManagementInfo));
-				StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
+				reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 				cmpinfo = (CompanyManagementInfo)serializer.Deserialize(reader);
 
 				reader.Close();
@@ -41,6 +42,8 @@ namespace RoofFlash
 
 			catch
 			{
+				if (reader != null)
+					reader.Close();
 				if (File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml"))
 				{
 					File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
@@ -121,10 +124,11 @@ namespace RoofFlash
             public ImageAdapter (Context c) {
 			CompanyManagementInfo cmpinfo = new CompanyManagementInfo();
 
+			StreamReader reader = null;
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(CompanyManagementInfo));
-				StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
+				reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 				cmpinfo = (CompanyManagementInfo)serializer.Deserialize(reader);
 
 				reader.Close();
@@ -132,6 +136,8 @@ namespace RoofFlash
 
 			catch
 			{
+				if (reader != null)
+					reader.Close();
 				if (File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml"))
 				{
 					File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");

@@ -14,6 +14,7 @@ using Java.IO;
 using Android.Graphics;
 using System.Xml;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace RoofFlash
 {
@@ -309,13 +310,13 @@ namespace RoofFlash
                 string variableString = "";
 
                 CompanyManagementInfo companyInfo = new CompanyManagementInfo();
-                // An unreadable company file is deleted and the English image folder is used
-                // instead. Screens that read CompanyInfo.xml later without a try will then throw
-                // until it is recreated.
+                // An unreadable company file is deleted and English is used instead, for the
+                // image folder, the template and, in processDXF, the boxes.
+                StreamReader readerComp = null;
                 try
                 {
 
-                    StreamReader readerComp = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
+                    readerComp = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
                     companyInfo = (CompanyManagementInfo)serializationComp.Deserialize(readerComp);
                     readerComp.Close();
                     variableString = Android.OS.Environment.ExternalStorageDirectory.Path;
@@ -324,6 +325,9 @@ namespace RoofFlash
                 catch
                 {
                     //delete the unreadable company info and fall back to the English images
+                    if (readerComp != null)
+                        readerComp.Close();
+                    companyInfo.UOM = "English";
                     if (System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml"))
                     {
                         System.IO.File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
@@ -447,27 +451,6 @@ namespace RoofFlash
 
                         Variables.dxfFilename = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Jobs/" + Variables.JobNumberOnEditForm + "/", DXFfilename);
 
-                        RoofFlashInfo roofInfoEdited = new RoofFlashInfo(Variables.spinJobNumbers.SelectedItem.ToString() //mostly what had to change
-                                                , DefiningEveryThing.editTextColor.Text, DefiningEveryThing.editTextCoating.Text, DefiningEveryThing.editTextThickness.Text
-                                                , DefiningEveryThing.editTextRoofType.Text
-                                                , imageFileName  // loaded in on create files
-                                                , imageFileNameTruncated  // loaded in on create files
-
-                                                , DefiningEveryThing.editTextFlashingComment.Text
-
-                                                , DefiningEveryThing.editTextA.Text
-                                                , DefiningEveryThing.editTextB.Text, DefiningEveryThing.editTextC.Text, DefiningEveryThing.editTextX.Text, DefiningEveryThing.editTextY.Text
-                                                , DefiningEveryThing.editTextZ.Text
-                                                , DefiningEveryThing.editTextLength.Text
-                                                , DefiningEveryThing.editTextNoOf.Text
-                                                , DefiningEveryThing.editTextRef.Text);
-
-                        StreamWriter XMLFile;
-                        XMLFile = new StreamWriter(xmlPath, false); // false here is overwritten the contents of the file
-                                                                    //true here is add to the end of the file
-                        serialization.Serialize(XMLFile, roofInfoEdited);
-                        XMLFile.Close();
-
                         // The template path comes from the loaded record's image name with "xml"
                         // in place of "jpg", under the company unit folder.
                         ImageFileName = imageFileName.Substring(0, imageFileName.Length - 3);
@@ -478,11 +461,43 @@ namespace RoofFlash
                         //CALL THE DXF FILE NOW 
                         processDXF();
 
-                        DefiningEveryThing.editTextLength.RequestFocus();
-                        new Android.App.AlertDialog.Builder(this).SetTitle("Information").SetMessage("Saved Successfully").SetPositiveButton("OK", (ss, es) =>
+                        // The record is overwritten only once its drawing has been made, and the flag
+                        // is consumed here, as on the new-item screen.
+                        if (Variables.savedSuccessfully == true)
                         {
-                            OnBackPressed();
-                        }).Show();
+                            RoofFlashInfo roofInfoEdited = new RoofFlashInfo(Variables.spinJobNumbers.SelectedItem.ToString() //mostly what had to change
+                                                    , DefiningEveryThing.editTextColor.Text, DefiningEveryThing.editTextCoating.Text, DefiningEveryThing.editTextThickness.Text
+                                                    , DefiningEveryThing.editTextRoofType.Text
+                                                    , imageFileName  // loaded in on create files
+                                                    , imageFileNameTruncated  // loaded in on create files
+
+                                                    , DefiningEveryThing.editTextFlashingComment.Text
+
+                                                    , DefiningEveryThing.editTextA.Text
+                                                    , DefiningEveryThing.editTextB.Text, DefiningEveryThing.editTextC.Text, DefiningEveryThing.editTextX.Text, DefiningEveryThing.editTextY.Text
+                                                    , DefiningEveryThing.editTextZ.Text
+                                                    , DefiningEveryThing.editTextLength.Text
+                                                    , DefiningEveryThing.editTextNoOf.Text
+                                                    , DefiningEveryThing.editTextRef.Text);
+
+                            StreamWriter XMLFile;
+                            XMLFile = new StreamWriter(xmlPath, false); // false here is overwritten the contents of the file
+                                                                        //true here is add to the end of the file
+                            serialization.Serialize(XMLFile, roofInfoEdited);
+                            XMLFile.Close();
+
+                            Variables.savedSuccessfully = false;
+
+                            DefiningEveryThing.editTextLength.RequestFocus();
+                            new Android.App.AlertDialog.Builder(this).SetTitle("Information").SetMessage("Saved Successfully").SetPositiveButton("OK", (ss, es) =>
+                            {
+                                OnBackPressed();
+                            }).Show();
+                        }
+                        else if (Variables.savedSuccessfully == false)
+                        {
+                            new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in the One or more of the Text Boxes").SetPositiveButton("OK", (s, ev) => { }).Show();
+                        }
                     }
 
 
@@ -784,18 +799,20 @@ namespace RoofFlash
                     XMLFile.Close();
                     // The flag is consumed here so that the next save starts out false.
                     Variables.savedSuccessfully = false;
+
+                    // Ref is cleared after every save, so the next number gets no prefix unless one is
+                    // typed again. Colour and the other job-wide boxes are kept for the next item.
+                    DefiningEveryThing.editTextRef.Text = "";
+                    DefiningEveryThing.editTextLength.Text = "";
+                    DefiningEveryThing.editTextNoOf.Text = "";
                 }
                 else if (Variables.savedSuccessfully == false)
                 {
                     //except if the DXF file does not work
+                    // Nothing was saved, so the boxes keep what was typed, Ref its typed prefix.
+                    DefiningEveryThing.editTextRef.Text = variableGenerateJobNo;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in the One or more of the Text Boxes").SetPositiveButton("OK", (s, ev) => { }).Show();
                 }
-
-                // Ref is cleared after every save, so the next number gets no prefix unless one is
-                // typed again. Colour and the other job-wide boxes are kept for the next item.
-                DefiningEveryThing.editTextRef.Text = "";
-                DefiningEveryThing.editTextLength.Text = "";
-                DefiningEveryThing.editTextNoOf.Text = "";
             };//end of save
 
 
@@ -843,7 +860,7 @@ namespace RoofFlash
                                                 , DefiningEveryThing.editTextRef.Text);
 
                         StreamWriter XMLFile;
-                        XMLFile = new StreamWriter(path, true); // false here is overwritten the contents of the file
+                        XMLFile = new StreamWriter(path, false); // false here is overwritten the contents of the file
                                                                 //true here is add to the end of the file
                         serialization.Serialize(XMLFile, roofInfo);
                         XMLFile.Close();
@@ -948,10 +965,21 @@ namespace RoofFlash
             XmlSerializer serializationComp = new XmlSerializer(typeof(CompanyManagementInfo));
 
             // CompanyInfo.xml is read again on every call so that UOM ("MM" or "English") decides
-            // how each box is parsed. A missing or unreadable file throws here.
-            StreamReader reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
-            companyInfo = (CompanyManagementInfo)serializationComp.Deserialize(reader);
-            reader.Close();
+            // how each box is parsed. A missing or unreadable file counts as English, as in edit
+            // mode, which deletes such a file.
+            StreamReader reader = null;
+            try
+            {
+                reader = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
+                companyInfo = (CompanyManagementInfo)serializationComp.Deserialize(reader);
+                reader.Close();
+            }
+            catch
+            {
+                if (reader != null)
+                    reader.Close();
+                companyInfo.UOM = "English";
+            }
 
             bool check = false;
             double aDBL = 0;
@@ -986,18 +1014,16 @@ namespace RoofFlash
                     DefiningEveryThing.editTextA.Text = DefiningEveryThing.editTextA.Text.Substring(0, DefiningEveryThing.editTextA.Text.Length - 2);
                 }
                 // Centimetres are turned into millimetres by multiplying by 10 and writing the
-                // result back. "12cm" becomes "120". A non-numeric remainder throws outside the
-                // try below.
-                if (DefiningEveryThing.editTextA.Text.Contains("cm") == true)
-                {
-                    DefiningEveryThing.editTextA.Text = DefiningEveryThing.editTextA.Text.Substring(0, DefiningEveryThing.editTextA.Text.Length - 2);
-                    cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextA.Text) * 10;
-                    DefiningEveryThing.editTextA.Text = cmConvert.ToString();
-                }
-
-
+                // result back. "12cm" becomes "120". A non-numeric remainder is an input error in
+                // this box, as any other text that does not parse.
                 try
                 {
+                    if (DefiningEveryThing.editTextA.Text.Contains("cm") == true)
+                    {
+                        DefiningEveryThing.editTextA.Text = DefiningEveryThing.editTextA.Text.Substring(0, DefiningEveryThing.editTextA.Text.Length - 2);
+                        cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextA.Text) * 10;
+                        DefiningEveryThing.editTextA.Text = cmConvert.ToString();
+                    }
 
                     // In MM mode the text must be a plain number. In English mode it goes through
                     // Conv and comes out in inches. Any other UOM value leaves the value at 0.
@@ -1042,14 +1068,14 @@ namespace RoofFlash
                 {
                     DefiningEveryThing.editTextB.Text = DefiningEveryThing.editTextB.Text.Substring(0, DefiningEveryThing.editTextB.Text.Length - 2);
                 }
-                if (DefiningEveryThing.editTextB.Text.Contains("cm") == true)
-                {
-                    DefiningEveryThing.editTextB.Text = DefiningEveryThing.editTextB.Text.Substring(0, DefiningEveryThing.editTextB.Text.Length - 2);
-                    cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextB.Text) * 10;
-                    DefiningEveryThing.editTextB.Text = cmConvert.ToString();
-                }
                 try
                 {
+                    if (DefiningEveryThing.editTextB.Text.Contains("cm") == true)
+                    {
+                        DefiningEveryThing.editTextB.Text = DefiningEveryThing.editTextB.Text.Substring(0, DefiningEveryThing.editTextB.Text.Length - 2);
+                        cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextB.Text) * 10;
+                        DefiningEveryThing.editTextB.Text = cmConvert.ToString();
+                    }
                     if (companyInfo.UOM == "MM")
                     {
                         bDBL = System.Convert.ToDouble(DefiningEveryThing.editTextB.Text);
@@ -1088,14 +1114,14 @@ namespace RoofFlash
                 {
                     DefiningEveryThing.editTextC.Text = DefiningEveryThing.editTextC.Text.Substring(0, DefiningEveryThing.editTextC.Text.Length - 2);
                 }
-                if (DefiningEveryThing.editTextC.Text.Contains("cm") == true)
-                {
-                    DefiningEveryThing.editTextC.Text = DefiningEveryThing.editTextC.Text.Substring(0, DefiningEveryThing.editTextC.Text.Length - 2);
-                    cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextC.Text) * 10;
-                    DefiningEveryThing.editTextC.Text = cmConvert.ToString();
-                }
                 try
                 {
+                    if (DefiningEveryThing.editTextC.Text.Contains("cm") == true)
+                    {
+                        DefiningEveryThing.editTextC.Text = DefiningEveryThing.editTextC.Text.Substring(0, DefiningEveryThing.editTextC.Text.Length - 2);
+                        cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextC.Text) * 10;
+                        DefiningEveryThing.editTextC.Text = cmConvert.ToString();
+                    }
 
                     if (companyInfo.UOM == "MM")
                     {
@@ -1133,14 +1159,14 @@ namespace RoofFlash
                 {
                     DefiningEveryThing.editTextX.Text = DefiningEveryThing.editTextX.Text.Substring(0, DefiningEveryThing.editTextX.Text.Length - 2);
                 }
-                if (DefiningEveryThing.editTextX.Text.Contains("cm") == true)
-                {
-                    DefiningEveryThing.editTextX.Text = DefiningEveryThing.editTextX.Text.Substring(0, DefiningEveryThing.editTextX.Text.Length - 2);
-                    cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextX.Text) * 10;
-                    DefiningEveryThing.editTextX.Text = cmConvert.ToString();
-                }
                 try
                 {
+                    if (DefiningEveryThing.editTextX.Text.Contains("cm") == true)
+                    {
+                        DefiningEveryThing.editTextX.Text = DefiningEveryThing.editTextX.Text.Substring(0, DefiningEveryThing.editTextX.Text.Length - 2);
+                        cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextX.Text) * 10;
+                        DefiningEveryThing.editTextX.Text = cmConvert.ToString();
+                    }
 
                     if (companyInfo.UOM == "MM")
                     {
@@ -1179,14 +1205,14 @@ namespace RoofFlash
                 {
                     DefiningEveryThing.editTextY.Text = DefiningEveryThing.editTextY.Text.Substring(0, DefiningEveryThing.editTextY.Text.Length - 2);
                 }
-                if (DefiningEveryThing.editTextY.Text.Contains("cm") == true)
-                {
-                    DefiningEveryThing.editTextY.Text = DefiningEveryThing.editTextY.Text.Substring(0, DefiningEveryThing.editTextY.Text.Length - 2);
-                    cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextY.Text) * 10;
-                    DefiningEveryThing.editTextY.Text = cmConvert.ToString();
-                }
                 try
                 {
+                    if (DefiningEveryThing.editTextY.Text.Contains("cm") == true)
+                    {
+                        DefiningEveryThing.editTextY.Text = DefiningEveryThing.editTextY.Text.Substring(0, DefiningEveryThing.editTextY.Text.Length - 2);
+                        cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextY.Text) * 10;
+                        DefiningEveryThing.editTextY.Text = cmConvert.ToString();
+                    }
 
                     if (companyInfo.UOM == "MM")
                     {
@@ -1225,14 +1251,14 @@ namespace RoofFlash
                 {
                     DefiningEveryThing.editTextZ.Text = DefiningEveryThing.editTextZ.Text.Substring(0, DefiningEveryThing.editTextZ.Text.Length - 2);
                 }
-                if (DefiningEveryThing.editTextZ.Text.Contains("cm") == true)
-                {
-                    DefiningEveryThing.editTextZ.Text = DefiningEveryThing.editTextZ.Text.Substring(0, DefiningEveryThing.editTextZ.Text.Length - 2);
-                    cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextZ.Text) * 10;
-                    DefiningEveryThing.editTextZ.Text = cmConvert.ToString();
-                }
                 try
                 {
+                    if (DefiningEveryThing.editTextZ.Text.Contains("cm") == true)
+                    {
+                        DefiningEveryThing.editTextZ.Text = DefiningEveryThing.editTextZ.Text.Substring(0, DefiningEveryThing.editTextZ.Text.Length - 2);
+                        cmConvert = System.Convert.ToDouble(DefiningEveryThing.editTextZ.Text) * 10;
+                        DefiningEveryThing.editTextZ.Text = cmConvert.ToString();
+                    }
                     if (companyInfo.UOM == "MM")
                     {
                         zDBL = System.Convert.ToDouble(DefiningEveryThing.editTextZ.Text);
@@ -1320,7 +1346,7 @@ namespace RoofFlash
                                     // catch turns that into bulge 0, a straight segment.
                                     if (bulge.Length > 0)
                                     {
-                                        bulgeFactor = System.Convert.ToDouble(bulge);
+                                        bulgeFactor = System.Convert.ToDouble(bulge, CultureInfo.InvariantCulture);
                                     }
                                 }
                                 catch { }
@@ -1381,7 +1407,7 @@ namespace RoofFlash
                                 else
                                 {
 
-                                    dis = Convert.ToDouble(dist);
+                                    dis = Convert.ToDouble(dist, CultureInfo.InvariantCulture);
 
                                 }
 
@@ -1440,7 +1466,7 @@ namespace RoofFlash
                                 else
                                 {
 
-                                    calcAngle = Convert.ToDouble(ang);
+                                    calcAngle = Convert.ToDouble(ang, CultureInfo.InvariantCulture);
 
                                 }
 
@@ -1452,7 +1478,7 @@ namespace RoofFlash
                                 }
                                 if (angm.Length > 0)
                                 {
-                                    double angmC = Convert.ToDouble(angm);
+                                    double angmC = Convert.ToDouble(angm, CultureInfo.InvariantCulture);
                                     calcAngle = calcAngle * angmC;
                                 }
 
@@ -1463,7 +1489,7 @@ namespace RoofFlash
                                 double angpC = 0;
                                 if (angp.Length > 0)
                                 {
-                                    angpC = Convert.ToDouble(angp);
+                                    angpC = Convert.ToDouble(angp, CultureInfo.InvariantCulture);
                                 }
                                 // Final direction = value * anglemult + angleplus, in degrees.
                                 // With C = 30, anglemult 1 and angleplus 90, the step points at
@@ -1535,16 +1561,18 @@ namespace RoofFlash
             }
             //ready to parse:
             Match m = new Regex(rx).Match(inp);
-            // Empty or unmatched text gives 0 rather than throwing, so a bad value in English mode
-            // reaches the drawing as zero and no input error is shown for it.
-            if (!m.Success || inp.Trim() == "")
+            // Empty text gives 0. Text that does not match throws, so processDXF shows an input
+            // error for its box rather than drawing it as zero.
+            if (inp.Trim() == "")
                 return 0;
+            if (!m.Success)
+                throw new FormatException("Not a length: " + inp);
             //minus sign:
             int minus = (m.Groups["minus"].Success) ? -1 : 1;
             //take feet, or zero if they don't exist:
-            double feet = (m.Groups["feet"].Success) ? Convert.ToDouble(m.Groups["feet"].Value) : 0;
+            double feet = (m.Groups["feet"].Success) ? Convert.ToDouble(m.Groups["feet"].Value, CultureInfo.InvariantCulture) : 0;
             //inches, or zero if they don't exist:
-            double inch = (m.Groups["inch"].Success) ? Convert.ToDouble(m.Groups["inch"].Value) : 0;
+            double inch = (m.Groups["inch"].Success) ? Convert.ToDouble(m.Groups["inch"].Value, CultureInfo.InvariantCulture) : 0;
             //sixtieths, if they exist, or 0:
             int sixt = (m.Groups["sixt"].Success) ? Convert.ToInt32(m.Groups["sixt"].Value) : 0;
             //take numerator or zero:
@@ -1586,12 +1614,12 @@ namespace RoofFlash
             // the header.
             if (count >= 0)
             {
-                DefiningEveryThing.writeDxf.WriteLine(" 0" + "\n" + "VERTEX" + "\n" + "  8" + "\n" + "0" + "\n" + " 10" + "\n" + " " + xCoord.ToString() + "\n" + " 20" + "\n" + yCoord.ToString() + "\n" + " 30" + "\n" + "0.0");
+                DefiningEveryThing.writeDxf.WriteLine(" 0" + "\n" + "VERTEX" + "\n" + "  8" + "\n" + "0" + "\n" + " 10" + "\n" + " " + xCoord.ToString(CultureInfo.InvariantCulture) + "\n" + " 20" + "\n" + yCoord.ToString(CultureInfo.InvariantCulture) + "\n" + " 30" + "\n" + "0.0");
                 if (bulge != 0)
                 {
                     // Group 42 is the bulge of the segment that starts at this vertex. It is
                     // written only when non-zero, which matches the DXF default of straight.
-                    DefiningEveryThing.writeDxf.WriteLine(" 42" + "\n" + bulge.ToString());//only if it has a bulge
+                    DefiningEveryThing.writeDxf.WriteLine(" 42" + "\n" + bulge.ToString(CultureInfo.InvariantCulture));//only if it has a bulge
                 }
             }
 
@@ -1740,6 +1768,7 @@ namespace RoofFlash
 
         public void lastInfoTyped()
         {
+            StreamReader reader = null;
             try
             {
                 DirectoryInfo d = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString() + "/");//ie the folders 
@@ -1753,7 +1782,7 @@ namespace RoofFlash
 
                 XmlSerializer serialization = new XmlSerializer(typeof(RoofFlashInfo));
                 string newTestString = recentFile.ToString();
-                StreamReader reader = new StreamReader(newTestString);
+                reader = new StreamReader(newTestString);
                 RoofFlashInfo roofInfo = new RoofFlashInfo();
 
                 roofInfo = (RoofFlashInfo)serialization.Deserialize(reader);
@@ -1768,6 +1797,8 @@ namespace RoofFlash
 
             catch
             {
+                if (reader != null)
+                    reader.Close();
                 DefiningEveryThing.editTextColor.Text = "";
                 DefiningEveryThing.editTextCoating.Text = "";
                 DefiningEveryThing.editTextThickness.Text = "";

@@ -39,8 +39,9 @@ namespace RoofFlash.Tests
             _ = server.StandardOutput.ReadToEndAsync();
         }
 
-        /// <summary>Starts the app, types the commands and returns the screen; the app must end cleanly.</summary>
-        public string Run(string commands)
+        /// <summary>Starts the app, types the commands and returns the screen; the app must end cleanly.
+        /// LOCALE, where given, is the phone's language setting.</summary>
+        public string Run(string commands, string locale = null)
         {
             var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(Bin, "RoofFlash.Launcher.dll") })
             {
@@ -48,6 +49,7 @@ namespace RoofFlash.Tests
                 RedirectStandardOutput = true,
             };
             start.Environment["http_proxy"] = proxy;
+            if (locale != null) start.Environment["LC_ALL"] = locale;
             using Process app = Process.Start(start);
             app.StandardInput.Write(string.Join("\n", commands.Split('\n').Select(l => l.Trim())) + "\n");
             app.StandardInput.Close();

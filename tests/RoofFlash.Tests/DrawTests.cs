@@ -90,6 +90,8 @@ namespace RoofFlash.Tests
             Assert.Equal(4.5, FlashingImages.Conv("4 1/2\""));
             Assert.Equal(12.25, FlashingImages.Conv("12.25"));
             Assert.Equal(40.5, FlashingImages.Conv("030408"));
+            Assert.Equal(0, FlashingImages.Conv(""));
+            Assert.Throws<FormatException>(() => FlashingImages.Conv("abc"));
         }
 
         [Fact]
@@ -102,10 +104,15 @@ namespace RoofFlash.Tests
                 type editTextB 50
                 type editTextX 45
                 type editTextLength 100
+                tap btnSaveAnother
+                press OK
+                press OK
+                type editTextA 1/2cm
                 tap btnSaveAnother");
 
+            Assert.Contains("-- dialog Error: Input Error in Box 'A', Failed to Save File [OK]", screen.Substring(0, screen.IndexOf("> press OK")));
             Assert.Contains("-- dialog Error: Input Error in Box 'A', Failed to Save File [OK]", Device.Last(screen));
-            Assert.DoesNotContain("Saved Successfully", Device.Last(screen));
+            Assert.DoesNotContain("Saved Successfully", screen);
             Assert.Empty(Directory.GetFiles(Device.App + "Jobs/J1"));
         }
 
@@ -184,6 +191,25 @@ namespace RoofFlash.Tests
 
             Assert.Contains("-- dialog Error: You Need To Create a Job [Ok]", screen);
             Assert.Contains("== Job Entry", Device.Last(screen));
+        }
+
+        [Fact]
+        public void UnderACommaLocaleTheDrawingKeepsDecimalPoints()
+        {
+            string folder = Device.Folder("English", new Dictionary<string, string>
+            {
+                ["Barge_AB"] = "<Parameter type=\"1\" distance=\"A\" angle=\"270\"/><Parameter type=\"1\" distance=\"B\" angle=\"0\" bulge=\"0.25\"/>"
+                    + "<Parameter type=\"1\" distance=\"2.5\" angle=\"90\"/>",
+            });
+            using var device = new Device(folder);
+            device.Run(Job);
+            device.Run("tap btnDraw\npick gridview 0\ntype editTextA 1.5\ntype editTextB 3' 4 1/2\"\ntype editTextLength 5\ntap btnSaveAnother", "de_DE.UTF-8");
+
+            Assert.Contains("\n 42\n0.25\n", File.ReadAllText(Device.App + "Jobs/J1/Barge_001.dxf"));
+            var points = Vertices(Device.App + "Jobs/J1/Barge_001.dxf");
+            Near((0, -1.5), points[0]);
+            Near((40.5, -1.5), points[1]);
+            Near((40.5, 1), points[2]);
         }
 
         [Fact]

@@ -58,6 +58,35 @@ namespace RoofFlash.Tests
         }
 
         [Fact]
+        public void AnEditThatDrawsNothingKeepsTheRecordAndLeavesNoSaveBehind()
+        {
+            using var device = new Device(Device.ServerFiles);
+            int first = TwoFlashings(device);
+            string edit = "tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnEditFile\n";
+            string screen = device.Run(edit + "type editTextA abc\ntap btnSaveAnother");
+            Assert.Contains("-- dialog Error: Input Error in Box 'A', Failed to Save File [OK]", Device.Last(screen));
+            Assert.DoesNotContain("Saved Successfully", Device.Last(screen));
+            Assert.Contains("<A>100</A>", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.xml"));
+
+            screen = device.Run(edit + "type editTextA 200\ntap btnSaveAnother\npress OK\nback\ntap btnDraw\npick gridview "
+                + Device.GridIndex("English", "Apron_AB.png") + "\ntype editTextLength 5\ntap btnSaveAnother");
+            Assert.Contains("-- dialog Error: Input Error in the One or more of the Text Boxes [OK]", Device.Last(screen));
+            Assert.Equal(4, Directory.GetFiles(Device.App + "Jobs/J1").Length);
+        }
+
+        [Fact]
+        public void AnUnreadableCompanyFileStillLetsAnEditBeSaved()
+        {
+            using var device = new Device(Device.ServerFiles);
+            int first = TwoFlashings(device);
+            File.WriteAllText(Device.App + "Company Info/CompanyInfo.xml", "<CompanyManagementInfo><UOM>MM");
+            device.Run("tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnEditFile\ntype editTextA 250\ntap btnSaveAnother\npress OK");
+
+            Assert.Contains("<A>250</A>", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.xml"));
+            Assert.Contains("\n 20\n250\n", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.dxf"));
+        }
+
+        [Fact]
         public void DeletingAFlashingRemovesItsRecordDrawingAndListEntry()
         {
             using var device = new Device(Device.ServerFiles);
