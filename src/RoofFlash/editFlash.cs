@@ -108,11 +108,11 @@ namespace RoofFlash
 .Show();
 						return;
 					}
-					// This builds a new adapter over the list, so the one captured by the
-					// delete-file handler no longer matches the spinner.
+					// This builds a new adapter over the list, so the delete-file handler removes
+					// names from the spinner's own adapter. The spinner shows only in file mode.
 					if (items.Count >= 1)
 					{
-						GlobalVariables.spinJobNumbersEditing.Visibility = ViewStates.Gone;
+						GlobalVariables.spinJobNumbersEditing.Visibility = FindViewById<Button>(Resource.Id.btnEditFile).Visibility;
 
 						adapterJobNo = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, items);
 
@@ -422,8 +422,9 @@ namespace RoofFlash
 	}
 	// Runs even if the folder check failed, so the list can lose an entry whose file is still on
 	// disk.
-	adapterJobNo.Remove(GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString());
-	adapterJobNo.NotifyDataSetChanged();
+	ArrayAdapter<string> shownFiles = (ArrayAdapter<string>)GlobalVariables.spinJobNumbersEditing.Adapter;
+	shownFiles.Remove(GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString());
+	shownFiles.NotifyDataSetChanged();
 
 	return;
 
@@ -443,9 +444,10 @@ namespace RoofFlash
 			base.OnStop();
 
 
-			// Resetting here means returning to this screen starts in job mode instead of file
-			// mode.
-			GlobalVariables.EditBeenClicked = false;
+			// Cleared only when the screen closes: one that is only stopped comes back in the
+			// mode it was left in, and in file mode it must still reload the list for a new job.
+			if (IsFinishing)
+				GlobalVariables.EditBeenClicked = false;
 			GlobalVariables.FileNameToEdit = "";
 
 

@@ -28,6 +28,7 @@ namespace Android.App
         internal void Stop() { OnStop(); }
 
         public void Finish() { Device.Current.Finish(this); }
+        public bool IsFinishing => !Device.Current.Holds(this);
         public void SetContentView(int layoutResID) { Device.Current.Inflate(this, layoutResID); }
 
         public T FindViewById<T>(int id) where T : View

@@ -86,6 +86,7 @@ namespace Android
             if (stopped.Add(activity)) activity.Stop();
         }
 
+        internal bool Holds(Activity activity) { return stack.Contains(activity); }
         internal void ShowDialog(AlertDialog dialog) { dialogs.Add(dialog); }
         internal void ShowToast(string text) { toasts.Add(text); }
 

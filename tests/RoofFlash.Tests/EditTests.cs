@@ -87,6 +87,24 @@ namespace RoofFlash.Tests
         }
 
         [Fact]
+        public void AnotherJobPickedInFileModeShowsAndDeletesItsOwnFlashings()
+        {
+            using var device = new Device(Device.ServerFiles);
+            TwoFlashings(device);
+            device.Run("tap btnJob\ntap button1\ntype editText1 J2\ntap buttonSave\npress OK");
+            var jobs = Directory.GetDirectories(Device.App + "Jobs").Select(Path.GetFileName).ToList();
+            device.Run("tap btnDraw\npick gridview " + Device.GridIndex("English", "Apron_AB.png") + "\npick jobSpinner " + jobs.IndexOf("J2")
+                + "\ntype editTextA 7\ntype editTextB 7\ntype editTextLength 7\ntap btnSaveAnother");
+            string screen = device.Run("tap btnPlans\npick spinnerNumber " + jobs.IndexOf("J1") + "\ntap btnEdit\npick spinnerNumber " + jobs.IndexOf("J2")
+                + "\ntap btnDeleteFile\npress Yes");
+
+            Assert.Equal("spinnerNumberEdit Spinner [*Apron_001.xml]", Device.View(screen.Substring(0, screen.IndexOf("> tap btnDeleteFile")), "spinnerNumberEdit"));
+            Assert.Equal("spinnerNumberEdit Spinner []", Device.View(screen, "spinnerNumberEdit"));
+            Assert.False(File.Exists(Device.App + "Jobs/J2/Apron_001.xml"));
+            Assert.True(File.Exists(Device.App + "Jobs/J1/Apron_001.xml"));
+        }
+
+        [Fact]
         public void DeletingAFlashingRemovesItsRecordDrawingAndListEntry()
         {
             using var device = new Device(Device.ServerFiles);
