@@ -71,22 +71,23 @@ namespace RoofFlash
 
             // Creating the ProjectInfo folder first lets a job folder with no saved details still
             // be selected. Reading a missing file then fails inside the try below, not here.
-            Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Jobs/" + JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() + "/ProjectInfo/");
+            Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() + "/ProjectInfo/");
             string pathToRead = Android.OS.Environment.ExternalStorageDirectory.Path;
             pathToRead += "/documents/ExactFlashing/";
             // ToString() never returns null for a real item, so this test always passes. A null
             // SelectedItem would already have thrown on the line above.
             if (JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() != null)
             {
-                // Any read or parse failure is swallowed, so a job without a readable
-                // JobNoWithClientInfo.xml leaves the fields holding whatever they showed before.
+                // Any read or parse failure blanks the fields, so a job without a readable
+                // JobNoWithClientInfo.xml does not show, and then save, another job's details.
+                StreamReader reader1 = null;
                 try
                 {
                     /// read the file
                     XmlSerializer serializer1 = new XmlSerializer(typeof(Product));
                     // The path is built from the same job-number text used as the folder name, so
                     // a job number is both a directory name and the key for its details.
-                    StreamReader reader1 = new StreamReader(pathToRead + "/Jobs/" + JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() + "/ProjectInfo/JobNoWithClientInfo.xml");
+                    reader1 = new StreamReader(pathToRead + "/Jobs/" + JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() + "/ProjectInfo/JobNoWithClientInfo.xml");
                     Product p1b = new Product();
                     p1b = (Product)serializer1.Deserialize(reader1);
                     JobEntry.GlobalVariables.editTextClientName.Text = p1b.Cname;
@@ -95,12 +96,18 @@ namespace RoofFlash
                     JobEntry.GlobalVariables.editTextCity.Text = p1b.City;
                     JobEntry.GlobalVariables.editTextSiteAddress.Text = p1b.SiteAddress;
                     JobEntry.GlobalVariables.editTextProject.Text = p1b.ProjectName;
-                    // The reader is only closed on success. If Deserialize throws, the catch skips
-                    // this Close.
                     reader1.Close();
                 }
                 catch
                 {
+                    if (reader1 != null)
+                        reader1.Close();
+                    JobEntry.GlobalVariables.editTextClientName.Text = "";
+                    JobEntry.GlobalVariables.editTextAddress1.Text = "";
+                    JobEntry.GlobalVariables.editTextAddress2.Text = "";
+                    JobEntry.GlobalVariables.editTextCity.Text = "";
+                    JobEntry.GlobalVariables.editTextSiteAddress.Text = "";
+                    JobEntry.GlobalVariables.editTextProject.Text = "";
                 }
             }
         }
@@ -146,6 +153,7 @@ namespace RoofFlash
                 {
                     Directory.CreateDirectory(sdCardPath + "/documents/ExactFlashing/");
                 }
+                Directory.CreateDirectory(sdCardPath + "/documents/ExactFlashing/Jobs/");
             }
             catch (Exception e)
             {
@@ -188,8 +196,8 @@ namespace RoofFlash
 
         //retrieve the Jobs from the Directory
 		List<string> JobItems = new List<string>();
-        // Each top-level folder under Jobs is one job, and its name is the job number.
-        // GetDirectories throws if the Jobs folder does not exist yet.
+        // Each top-level folder under Jobs is one job, and its name is the job number. The Jobs
+        // folder was made above, so there is always one to list.
         DirectoryInfo d = new DirectoryInfo(sdCardPath + "Jobs/");
         string RetrievingfileNames;
         foreach (var file in d.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
@@ -222,10 +230,11 @@ namespace RoofFlash
                 Product p1a = new Product(JobEntry.GlobalVariables.editTextClientName.Text, JobEntry.GlobalVariables.editTextAddress1.Text,
                     JobEntry.GlobalVariables.editTextAddress2.Text, JobEntry.GlobalVariables.editTextCity.Text, JobEntry.GlobalVariables.editTextSiteAddress.Text, JobEntry.GlobalVariables.editTextProject.Text);
                 // A blank job-number box means "save over the job selected in the spinner", unless
-                // New Job was pressed, in which case a blank number is refused.
+                // New Job was pressed or there is no job to save over, in which case a blank
+                // number is refused.
                 if (JobEntry.GlobalVariables.editTextJobEntry.Text == "")
                 {
-                    if (JobEntry.GlobalVariables.newJobSelected == false)
+                    if (JobEntry.GlobalVariables.newJobSelected == false && JobEntry.GlobalVariables.spinnerJobNo.SelectedItem != null)
                     {
                         StreamWriter XMLFile;
                         // Overwrites the selected job's details file. This assumes its ProjectInfo
@@ -260,7 +269,7 @@ namespace RoofFlash
                 // Creating the job folder before writing is required, because StreamWriter does
                 // not create missing directories. Saving an existing job number through this path
                 // overwrites its details.
-                Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Jobs/" + JobEntry.GlobalVariables.editTextJobEntry.Text + "/ProjectInfo/");
+                Directory.CreateDirectory(sdCardPath + "Jobs/" + JobEntry.GlobalVariables.editTextJobEntry.Text + "/ProjectInfo/");
 
                 StreamWriter XMLFile1;
                 XMLFile1 = new StreamWriter(sdCardPath + "/Jobs/" + JobEntry.GlobalVariables.editTextJobEntry.Text + "/ProjectInfo/JobNoWithClientInfo.xml");

@@ -47,8 +47,9 @@ namespace RoofFlash.Tests
         public void ANewJobWithABlankNumberIsRefused()
         {
             using var device = new Device(null);
-            string screen = device.Run("tap btnJob\ntap button1\ntype editTextClientName Nobody\ntap buttonSave");
+            string screen = device.Run("tap btnJob\ntap buttonSave\npress OK\ntap btnJob\ntap button1\ntype editTextClientName Nobody\ntap buttonSave");
 
+            Assert.Contains("-- dialog Error: You Cannot Have a Blank Job [OK]", screen.Substring(0, screen.IndexOf("> press OK")));
             Assert.Contains("-- dialog Error: You Cannot Have a Blank Job [OK]", Device.Last(screen));
             Assert.Empty(Directory.GetDirectories(Device.App + "Jobs"));
         }
