@@ -54,15 +54,15 @@ namespace RoofFlash
 
             try 
             {
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Company Info/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Email Info/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Projects/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Jobs/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Images/English/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Images/MM/");
-                System.IO.Directory.CreateDirectory("/mnt/sdcard/documents/ExactFlashing/Temp/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Email Info/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Projects/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/English/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/MM/");
+                System.IO.Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/");
             } 
             catch (Exception e) 
             {

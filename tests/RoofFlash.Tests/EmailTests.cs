@@ -137,6 +137,22 @@ namespace RoofFlash.Tests
         }
 
         [Fact]
+        public void WithNoJobSendingAsksForOneAndAMissingClientFileIsReportedAsTheOrderGoes()
+        {
+            using var device = new Device(null);
+            string screen = device.Run("tap btnEmail\ntype textSE1 s@supplier.example\ntap btnSendEmail\nback");
+            Assert.Contains("-- dialog Error: You Need To Create a Job [OK]", screen);
+            Assert.DoesNotContain("-- email", screen);
+            Assert.Contains("== Exact Flashing", Device.Last(screen));
+
+            device.Run("tap btnJob\ntype editText1 J7\ntap buttonSave\npress OK");
+            File.Delete(Device.App + "Jobs/J7/ProjectInfo/JobNoWithClientInfo.xml");
+            screen = device.Run("tap btnEmail\ntype textSE1 s@supplier.example\ntap btnSendEmail");
+            Assert.Contains("-- dialog Error: Client File Could Not Be Read [OK]", Device.Last(screen));
+            Assert.Contains("Subject: Flashing Order - Job No: J7\n", Device.Last(screen));
+        }
+
+        [Fact]
         public void AnAddressWithoutAnAtOrDotSendsNothingAndABadCcIsLeftOff()
         {
             using var device = new Device(null);

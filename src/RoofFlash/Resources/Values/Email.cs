@@ -89,12 +89,13 @@ namespace RoofFlash.Resources.Values
             // time this screen opens.
             editFlash.GlobalVariables.PositionOfJobIDSpinner = EmailClassVariables.spinnerJobNo.SelectedItemPosition;
             
+            StreamReader file = null;
             try
             {
                 XmlSerializer serialization2 = new XmlSerializer(typeof(DataOnTheForm));
                 // The doubled slash before the file name resolves as a single separator on Android
                 // paths.
-                StreamReader file = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml");
+                file = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml");
                 DataOnTheForm graph = new DataOnTheForm();
                 graph = (DataOnTheForm)serialization2.Deserialize(file);
                 // The date is left as it stands: the form offers today's date whichever job is picked.
@@ -102,13 +103,13 @@ namespace RoofFlash.Resources.Values
                 EmailClassVariables.EditTextOrder.Text = graph.OrderedBy;
                 EmailClassVariables.EditTextDelivery.Text  = graph.DeliveryInstructions;
                 EmailClassVariables.editTextMob.Text = graph.Mobile;
-                // The reader is closed only on success. If Deserialize throws, the catch block
-                // runs with the stream still open.
                 file.Close();
                 
             }
             catch
             {
+                if (file != null)
+                    file.Close();
                 // The date field is not cleared here, so it keeps its current value. The other
                 // four fields are blanked.
                 EmailClassVariables.EditTextDateReq.Text = "";
@@ -145,7 +146,7 @@ namespace RoofFlash.Resources.Values
 
             // Each top-level folder under Jobs is one job number, and its folder name is what the
             // spinner shows. If there are no job folders the adapter is empty and SelectedItem is
-            // null, so every SelectedItem.ToString() call below would throw.
+            // null: the form then loads nothing, and Save and Send ask for a job first.
             DirectoryInfo folder_receivePath = new DirectoryInfo(documentspath + "/documents/ExactFlashing/Jobs/");
             List<string> folderToList = new List<string>();
             foreach (DirectoryInfo dir in folder_receivePath.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
@@ -167,12 +168,13 @@ namespace RoofFlash.Resources.Values
             
             
             #region WriteFromFileExactFlashingVersion2     
+            StreamReader formFile = null;
             try
             {
                 XmlSerializer serialization2 = new XmlSerializer(typeof(DataOnTheForm));
-                StreamReader file = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml");
+                formFile = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml");
                 DataOnTheForm graph = new DataOnTheForm();
-                graph = (DataOnTheForm)serialization2.Deserialize(file);
+                graph = (DataOnTheForm)serialization2.Deserialize(formFile);
                 EmailClassVariables.EditTextDate.Text = graph.Date;
                 // Selects the spinner entry whose name equals the saved JobNo. If several entries
                 // match, the last one wins. If none matches, the restored position stays.
@@ -188,17 +190,19 @@ namespace RoofFlash.Resources.Values
                 EmailClassVariables.EditTextOrder.Text = graph.OrderedBy;
                 EmailClassVariables.EditTextDelivery.Text  = graph.DeliveryInstructions;
                 EmailClassVariables.editTextMob.Text = graph.Mobile;
-                file.Close();
+                formFile.Close();
                 
             }
             catch
             {
+                if (formFile != null)
+                    formFile.Close();
                 EmailClassVariables.EditTextDateReq.Text = "";
                 EmailClassVariables.EditTextOrder.Text = "";
                 EmailClassVariables.EditTextDelivery.Text = "";
                 EmailClassVariables.editTextMob.Text = "";
 
-                if (System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml"))
+                if (EmailClassVariables.spinnerJobNo.SelectedItem != null && System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml"))
                 {
                     System.IO.File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() + "/EmailData//EmailDataOnForJobNumber.xml");
                 }
@@ -243,6 +247,11 @@ namespace RoofFlash.Resources.Values
             // to Activity1 once the user taps OK.
             EmailClassVariables.btnSave.Click += delegate
             {
+                if (EmailClassVariables.spinnerJobNo.SelectedItem == null)
+                {
+                    new AlertDialog.Builder(this).SetTitle("Error").SetMessage("You Need To Create a Job").SetPositiveButton("OK", delegate { }).Show();
+                    return;
+                }
                 string sdcardPath1 = Android.OS.Environment.ExternalStorageDirectory.Path;
                 
                 // Creates the EmailData folder first, because StreamWriter does not create missing
@@ -271,12 +280,14 @@ namespace RoofFlash.Resources.Values
 
         /// <summary>
         /// Saves the same two files as the Save button every time the activity stops, so leaving
-        /// the screen keeps any edits. This needs a selected spinner item, and the Email Info
+        /// the screen keeps any edits. With no job selected nothing is saved, and the Email Info
         /// folder must exist.
         /// </summary>
         protected override void OnStop()
         {
             base.OnStop();
+            if (EmailClassVariables.spinnerJobNo.SelectedItem == null)
+                return;
             XmlSerializer Secondserialization = new XmlSerializer(typeof(DataOnTheForm));
             StreamWriter file;
             string sdcardPath1 = Android.OS.Environment.ExternalStorageDirectory.Path;
@@ -307,6 +318,11 @@ namespace RoofFlash.Resources.Values
             #region FindFolders
 
             Java.IO.File file = null;            
+            if (EmailClassVariables.spinnerJobNo.SelectedItem == null)
+            {
+                new AlertDialog.Builder(this).SetTitle("Error").SetMessage("You Need To Create a Job").SetPositiveButton("OK", delegate { }).Show();
+                return;
+            }
             // The form is saved first, so what gets sent matches what is stored on disk.
             SaveDataBeforeSendingEmail();
 
@@ -352,7 +368,7 @@ namespace RoofFlash.Resources.Values
                         {
                             XmlSerializer attachPDFandXMLandDXF = new XmlSerializer(typeof(RoofFlashInfo));
                             
-                            StreamReader file1 = new StreamReader("mnt/sdcard/documents/ExactFlashing/Jobs/" + z + "/" + receivePath);
+                            StreamReader file1 = new StreamReader(path1 + receivePath);
                             try
                             {
                                 graph1 = (RoofFlashInfo)attachPDFandXMLandDXF.Deserialize(file1);
@@ -360,9 +376,10 @@ namespace RoofFlash.Resources.Values
                             }
                             catch
                             {
-                                if (System.IO.File.Exists("mnt/sdcard/documents/ExactFlashing/Jobs/" + z + "/" + receivePath))
+                                file1.Close();
+                                if (System.IO.File.Exists(path1 + receivePath))
                                 {
-                                    System.IO.File.Delete("mnt/sdcard/documents/ExactFlashing/Jobs/" + z + "/" + receivePath);
+                                    System.IO.File.Delete(path1 + receivePath);
                                 }
                             }
                         }
@@ -375,7 +392,7 @@ namespace RoofFlash.Resources.Values
                             if (receivePath.Contains(".dxf"))
                             {
 
-                                file = new Java.IO.File("mnt/sdcard/documents/ExactFlashing/Jobs/" + z + "/" + receivePath);
+                                file = new Java.IO.File(path1 + receivePath);
                                 Android.Net.Uri uri1 = Android.Net.Uri.FromFile(file);
                                 uris.Add(uri1);
                             }
@@ -515,12 +532,12 @@ namespace RoofFlash.Resources.Values
                     }
                     // Images are looked up in a subfolder named after the company's unit of
                     // measure.
-                    path.Add("Flashing Path: " + "mnt/sdcard/documents/ExactFlashing/Images/" + companymanagement.UOM + "/" + EmailFlashes[flashIndex].ImageFileName);
+                    path.Add("Flashing Path: " + Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/" + companymanagement.UOM + "/" + EmailFlashes[flashIndex].ImageFileName);
 
                     if (EmailFlashes[flashIndex].ImageFileName != null)
                     {
 
-                        file = new Java.IO.File("mnt/sdcard/documents/ExactFlashing/Images/" + companymanagement.UOM + "/"+EmailFlashes[flashIndex].ImageFileName);
+                        file = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/" + companymanagement.UOM + "/"+EmailFlashes[flashIndex].ImageFileName);
                         Android.Net.Uri uri1 = Android.Net.Uri.FromFile(file);
                         uris.Add(uri1);
                     }
@@ -628,12 +645,22 @@ namespace RoofFlash.Resources.Values
             }
                     XmlSerializer ClientSerial1 = new XmlSerializer(typeof(Product));
 
-                    // This read has no try block, so a missing or unreadable client file stops the
-                    // send with an exception.
-                    StreamReader ClientName1 = new StreamReader("/mnt/sdcard/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() +"/ProjectInfo/JobNoWithClientInfo.xml");
+                    // A missing or unreadable client file is reported, and the order goes out with
+                    // the client's details blank, as with the company file.
+                    StreamReader ClientName1 = null;
                     Product graph2 = new Product();
-                    graph2 = (Product)ClientSerial1.Deserialize(ClientName1);
-                    ClientName1.Close();
+                    try
+                    {
+                        ClientName1 = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() +"/ProjectInfo/JobNoWithClientInfo.xml");
+                        graph2 = (Product)ClientSerial1.Deserialize(ClientName1);
+                        ClientName1.Close();
+                    }
+                    catch
+                    {
+                        if (ClientName1 != null)
+                            ClientName1.Close();
+                        new AlertDialog.Builder(this).SetTitle("Error").SetMessage("Client File Could Not Be Read").SetPositiveButton("OK", delegate { }).Show();
+                    }
 
                     
 
@@ -668,13 +695,13 @@ namespace RoofFlash.Resources.Values
                     graphList1.Add(EmailClassVariables.textMob.Text+" " + EmailClassVariables.editTextMob.Text);
                 // The old PDF is removed first, so the existence check after ImagesAndGraphics
                 // only attaches a file made on this send.
-                if (System.IO.File.Exists("/mnt/sdcard/documents/ExactFlashing/Temp/ExactFlashing.pdf"))
+                if (System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/ExactFlashing.pdf"))
                 {
-                    System.IO.File.Delete("/mnt/sdcard/documents/ExactFlashing/Temp/ExactFlashing.pdf");
+                    System.IO.File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/ExactFlashing.pdf");
                 }
                     CreatePDF pdf = new CreatePDF();
                     pdf.ImagesAndGraphics(graphList, graphList1, path);
-                    if (System.IO.File.Exists("/mnt/sdcard/documents/ExactFlashing/Temp/ExactFlashing.pdf"))
+                    if (System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/ExactFlashing.pdf"))
                     {
                         file = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory+"/documents/ExactFlashing/Temp/ExactFlashing.pdf");
                         Android.Net.Uri uri1 = Android.Net.Uri.FromFile(file);
