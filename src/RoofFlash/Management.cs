@@ -100,9 +100,10 @@ namespace RoofFlash
 				
 				{					
 					{
+						StreamReader XMLFile = null;
 						try
 						{
-							StreamReader XMLFile = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
+							XMLFile = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
 							CompanyManagementInfo project = new CompanyManagementInfo();
 							
 							// Reads the XMLFile information just one time on startup 
@@ -132,6 +133,8 @@ namespace RoofFlash
 						catch
 						{
 							//Delete the file if it does not load, most likely because file is formatted incorrectly
+							if (XMLFile != null)
+								XMLFile.Close();
 							if (System.IO.File.Exists(filename))
 			 				{
 								System.IO.File.Delete(filename);
@@ -255,20 +258,31 @@ namespace RoofFlash
 			wc.DownloadFile(urlReadMe, destinationSaveReadMe + "EFReadme.txt");
 			
 			StreamReader SR = new StreamReader(destinationSaveReadMe + "EFReadme.txt");
-			while(SR.Peek() >= 0)
+			try
 			{
-				string s;
-				s = SR.ReadLine();
-				string xmlName = s.Substring(0, s.Length - 3) + "xml";
-				if (!IsInsideFolder(destinationSaveFinal, s) || !IsInsideFolder(destinationSaveFinal, xmlName))
+				while(SR.Peek() >= 0)
 				{
-					continue;
+					string s;
+					s = SR.ReadLine();
+					// A blank line names no file.
+					if (s.Trim() == "")
+					{
+						continue;
+					}
+					string xmlName = s.Substring(0, s.Length - 3) + "xml";
+					if (!IsInsideFolder(destinationSaveFinal, s) || !IsInsideFolder(destinationSaveFinal, xmlName))
+					{
+						continue;
+					}
+					wc.DownloadFile(url + s, destinationSaveFinal + s);
+					s = xmlName;
+					wc.DownloadFile(url + s, destinationSaveFinal + s);				
 				}
-				wc.DownloadFile(url + s, destinationSaveFinal + s);
-				s = xmlName;
-				wc.DownloadFile(url + s, destinationSaveFinal + s);				
 			}
-			SR.Close();
+			finally
+			{
+				SR.Close();
+			}
 			
 			if (System.IO.File.Exists(destinationSaveReadMe + "EFReadme.txt"))
 			{
