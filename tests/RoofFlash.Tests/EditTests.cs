@@ -31,12 +31,15 @@ namespace RoofFlash.Tests
             return new DirectoryInfo(Device.App + "Jobs/J1").GetFiles("*.xml*").ToList().FindIndex(f => f.Name == "Apron_001.xml");
         }
 
+        /// <summary>Commands that open flashing N of the first job's list on the edit form, from the main menu.</summary>
+        static string Edit(int flashing) { return "tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + flashing + "\ntap btnEditFile\n"; }
+
         [Fact]
         public void EditingAFlashingReplacesItsRecordAndItsDrawing()
         {
             using var device = new Device(Device.ServerFiles);
             int first = TwoFlashings(device);
-            string screen = device.Run("tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnEditFile\ntype editTextA 200\ntap btnSaveAnother\npress OK");
+            string screen = device.Run(Edit(first) + "type editTextA 200\ntap btnSaveAnother\npress OK");
 
             Assert.Contains("spinnerNumberEdit Spinner [", screen);
             Assert.Contains("Apron_002.xml", Device.View(screen.Substring(0, screen.IndexOf("> tap btnEditFile")), "spinnerNumberEdit"));
@@ -62,13 +65,12 @@ namespace RoofFlash.Tests
         {
             using var device = new Device(Device.ServerFiles);
             int first = TwoFlashings(device);
-            string edit = "tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnEditFile\n";
-            string screen = device.Run(edit + "type editTextA abc\ntap btnSaveAnother");
+            string screen = device.Run(Edit(first) + "type editTextA abc\ntap btnSaveAnother");
             Assert.Contains("-- dialog Error: Input Error in Box 'A', Failed to Save File [OK]", Device.Last(screen));
             Assert.DoesNotContain("Saved Successfully", Device.Last(screen));
             Assert.Contains("<A>100</A>", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.xml"));
 
-            screen = device.Run(edit + "type editTextA 200\ntap btnSaveAnother\npress OK\nback\ntap btnDraw\npick gridview "
+            screen = device.Run(Edit(first) + "type editTextA 200\ntap btnSaveAnother\npress OK\nback\ntap btnDraw\npick gridview "
                 + Device.GridIndex("English", "Apron_AB.png") + "\ntype editTextLength 5\ntap btnSaveAnother");
             Assert.Contains("-- dialog Error: Input Error in the One or more of the Text Boxes [OK]", Device.Last(screen));
             Assert.Equal(4, Directory.GetFiles(Device.App + "Jobs/J1").Length);
@@ -80,7 +82,7 @@ namespace RoofFlash.Tests
             using var device = new Device(Device.ServerFiles);
             int first = TwoFlashings(device);
             File.WriteAllText(Device.App + "Company Info/CompanyInfo.xml", "<CompanyManagementInfo><UOM>MM");
-            device.Run("tap btnPlans\ntap btnEdit\npick spinnerNumberEdit " + first + "\ntap btnEditFile\ntype editTextA 250\ntap btnSaveAnother\npress OK");
+            device.Run(Edit(first) + "type editTextA 250\ntap btnSaveAnother\npress OK");
 
             Assert.Contains("<A>250</A>", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.xml"));
             Assert.Contains("\n 20\n250\n", File.ReadAllText(Device.App + "Jobs/J1/Apron_001.dxf"));
