@@ -18,8 +18,8 @@ namespace RoofFlash
     /// </summary>
     public class CreatePDF
     {
-        BaseFont f_cb = BaseFont.CreateFont("Times-Bold", "Cp1252", false);//Bold
-        BaseFont f_cn = BaseFont.CreateFont("Times-Roman", "Cp1252", false);//Normal
+        BaseFont boldFont = BaseFont.CreateFont("Times-Bold", "Cp1252", false);
+        BaseFont normalFont = BaseFont.CreateFont("Times-Roman", "Cp1252", false);
 
         public void ImagesAndGraphics(List<string> CompanyDetailPDF, List<string> CustomerDetailPDF, List<string> JobPDF)
         {
@@ -27,25 +27,25 @@ namespace RoofFlash
             {
                 using (FileStream fs = new FileStream(Android.OS.Environment.ExternalStorageDirectory + "/documents/ExactFlashing/Temp/ExactFlashing.pdf", FileMode.Create))
                 {
-                    // Despite its name, 792 is used as the top y coordinate. The page is A4
-                    // portrait, 595 by 842 points, with y measured up from the bottom edge.
-                    int landscapewidth = 792;
-                    int portraitwidth = 595;
+                    // The title sits at y 792 on an A4 portrait page, 595 by 842 points, with y
+                    // measured up from the bottom edge.
+                    int pageTop = 792;
+                    int pageWidth = 595;
                     int leftMargin = 25;
-                    int topMargin = 25;
-                    int documentLeftMargin = 30;
-                    int documentTopMargin = 30;
+                    int rightMargin = 25;
+                    int topMargin = 30;
+                    int bottomMargin = 30;
                     int pictureWidth = 200;
                     int pictureHeight = 96;
                     // Pictures sit right-aligned: 595 - 25 - 200 = 370.
-                    int pictureX = portraitwidth - topMargin - pictureWidth;
+                    int pictureX = pageWidth - rightMargin - pictureWidth;
                     int txtHeight = 16;
                     int instructionTxtHeight = 12;
                     int lineSpacing = 14;
-                    int setY = landscapewidth;
+                    int setY = pageTop;
 
                     //Create the document
-                    iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.A4, leftMargin, topMargin, documentLeftMargin, documentTopMargin);
+                    iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.A4, leftMargin, rightMargin, topMargin, bottomMargin);
 
                     //Add the pdf writer
                     PdfWriter writer = PdfWriter.GetInstance(document, fs);
@@ -62,12 +62,12 @@ namespace RoofFlash
 
                     //Add the contents to the document
                     PdfContentByte cb = writer.DirectContent;
-                    cb.SetFontAndSize(f_cb, txtHeight);
+                    cb.SetFontAndSize(boldFont, txtHeight);
                     cb.BeginText();
-                    cb.SetTextMatrix(220, landscapewidth);
+                    cb.SetTextMatrix(220, pageTop);
                     cb.ShowText("Exact Flashing");
 
-                    cb.SetFontAndSize(f_cn, instructionTxtHeight);
+                    cb.SetFontAndSize(normalFont, instructionTxtHeight);
                     cb.EndText();
 
                     setY = setY - txtHeight;
@@ -87,13 +87,13 @@ namespace RoofFlash
                     for (int i = 0; i < iPosOfSendDetails; i++)
                     {
                         if (i == 0)
-                            writeText(cb, CompanyDetailPDF[i], leftMargin, setY, f_cb, instructionTxtHeight);
+                            writeText(cb, CompanyDetailPDF[i], leftMargin, setY, boldFont, instructionTxtHeight);
                         else
-                            writeText(cb, CompanyDetailPDF[i], leftMargin, setY, f_cn, instructionTxtHeight);
+                            writeText(cb, CompanyDetailPDF[i], leftMargin, setY, normalFont, instructionTxtHeight);
                         //checking second column
                         if (j >= iPosOfSendDetails2 && j < CompanyDetailPDF.Count)
                         {
-                            cb.ShowTextAligned(Element.ALIGN_RIGHT, CompanyDetailPDF[j], portraitwidth - topMargin, setY, 0);
+                            cb.ShowTextAligned(Element.ALIGN_RIGHT, CompanyDetailPDF[j], pageWidth - rightMargin, setY, 0);
                         }
                         j++;
                         setY = setY - lineSpacing;
@@ -108,7 +108,7 @@ namespace RoofFlash
                     cb.BeginText();
                     for (int i = 0; i < CustomerDetailPDF.Count; i++)
                     {
-                        writeText(cb, CustomerDetailPDF[i], leftMargin, setY, f_cn, instructionTxtHeight);
+                        writeText(cb, CustomerDetailPDF[i], leftMargin, setY, normalFont, instructionTxtHeight);
                         setY = setY - lineSpacing;
                         // The first two customer lines get an extra blank row each, to line up
                         // with the company block's spacing.
@@ -140,17 +140,17 @@ namespace RoofFlash
                                     break;
                                 }
                             }
-                            if (setY - (iLineLeft * instructionTxtHeight) < documentTopMargin)
+                            if (setY - (iLineLeft * instructionTxtHeight) < bottomMargin)
                             {
                                 setY = 0;
                             }
                         }
-                        if (setY < documentTopMargin)
+                        if (setY < bottomMargin)
                         {
                             // The text block must be closed before the footer and the new page,
                             // then reopened, because iTextSharp does not allow BeginText to nest.
-                            cb.EndText(); writeCopyright(cb, portraitwidth, leftMargin, topMargin, instructionTxtHeight); document.NewPage(); cb.BeginText();
-                            setY = landscapewidth - documentLeftMargin;
+                            cb.EndText(); writeCopyright(cb, pageWidth, leftMargin, rightMargin, instructionTxtHeight); document.NewPage(); cb.BeginText();
+                            setY = pageTop - topMargin;
                         }
                         if (JobPDF[i].StartsWith("==============="))
                         {
@@ -177,9 +177,9 @@ namespace RoofFlash
                                     iTextSharp.text.Image im1 = iTextSharp.text.Image.GetInstance(System.IO.Path.GetFullPath(picPath));
                                     // Keeps the 96-point picture below the top margin: 792 - 30 -
                                     // 96 = 666.
-                                    if (setY > landscapewidth - documentTopMargin - pictureHeight)
+                                    if (setY > pageTop - topMargin - pictureHeight)
                                     {
-                                        setY = landscapewidth - documentTopMargin - pictureHeight;
+                                        setY = pageTop - topMargin - pictureHeight;
                                     }
                                     im1.SetAbsolutePosition(pictureX, setY);
                                     im1.ScaleAbsolute(pictureWidth, pictureHeight);
@@ -188,7 +188,7 @@ namespace RoofFlash
                                 catch
                                 {
                                     cb.BeginText();
-                                    writeText(cb, "No Picture Found", pictureX, setY + instructionTxtHeight, f_cn, instructionTxtHeight);
+                                    writeText(cb, "No Picture Found", pictureX, setY + instructionTxtHeight, normalFont, instructionTxtHeight);
                                     cb.EndText();
                                 }
                                 cb.BeginText();
@@ -196,7 +196,7 @@ namespace RoofFlash
                         }
                         else
                         {
-                            writeText(cb, JobPDF[i], leftMargin, setY, f_cn, instructionTxtHeight);
+                            writeText(cb, JobPDF[i], leftMargin, setY, normalFont, instructionTxtHeight);
                             setY = setY - lineSpacing;
                         }
                     }
@@ -206,7 +206,7 @@ namespace RoofFlash
                     cb.MoveTo(30f, setY);
                     cb.LineTo(570f, setY);
                     cb.Stroke();
-                    writeCopyright(cb, portraitwidth, leftMargin, topMargin, instructionTxtHeight);
+                    writeCopyright(cb, pageWidth, leftMargin, rightMargin, instructionTxtHeight);
                     
                     //Close the document-- AND THE PDF GETS WRITTEN
                     document.Close();
@@ -231,13 +231,13 @@ namespace RoofFlash
         void writeCopyright(PdfContentByte cb, int pageWidth, int leftMargin, int rightMargin, int txtHeight)
         {
             const int y = 20;
-            cb.SetFontAndSize(f_cn, 10);
+            cb.SetFontAndSize(normalFont, 10);
             cb.BeginText();
             cb.SetTextMatrix(leftMargin, y);
             String copyRightMessage = "Copyright © ObvaLor Group Ltd 2014 - All rights reserved";
             cb.ShowText(copyRightMessage);
             cb.ShowTextAligned(Element.ALIGN_RIGHT, "www.sample-vendor.example", pageWidth - rightMargin, y, 0);
-            cb.SetFontAndSize(f_cn, txtHeight);
+            cb.SetFontAndSize(normalFont, txtHeight);
             cb.EndText();
         }
 
