@@ -989,12 +989,6 @@ namespace RoofFlash
             double yDBL = 0;
             double zDBL = 0;
             double cmConvert = 0;
-            double aDBLReturn = 0;
-            double bDBLReturn = 0;
-            double cDBLReturn = 0;
-            double xDBLReturn = 0;
-            double yDBLReturn = 0;
-            double zDBLReturn = 0;
 
             //added 12th May 18
             //strip the d bits out as they are not needed
@@ -1033,8 +1027,7 @@ namespace RoofFlash
                     }
                     else if (companyInfo.UOM == "English")
                     {
-                        aDBLReturn = Conv(DefiningEveryThing.editTextA.Text);
-                        aDBL = aDBLReturn;
+                        aDBL = Conv(DefiningEveryThing.editTextA.Text);
                     }
 
                     // Check is set by each visible box in turn in the order A, B, C, X, Y, Z. A box
@@ -1082,10 +1075,7 @@ namespace RoofFlash
                     }
                     else if (companyInfo.UOM == "English")
                     { //need to convert here form the double above to the zero inch stuff
-                        // The value is held in a spare temporary before it is assigned to bDBL.
-                        // Only the assignment matters. The same applies to C, X, Y and Z below.
-                        xDBLReturn = Conv(DefiningEveryThing.editTextB.Text);
-                        bDBL = xDBLReturn;
+                        bDBL = Conv(DefiningEveryThing.editTextB.Text);
                     }
 
                     if (DefiningEveryThing.editTextB.Text != "")
@@ -1129,8 +1119,7 @@ namespace RoofFlash
                     }
                     else if (companyInfo.UOM == "English")
                     {
-                        yDBLReturn = Conv(DefiningEveryThing.editTextC.Text);
-                        cDBL = yDBLReturn;
+                        cDBL = Conv(DefiningEveryThing.editTextC.Text);
                     }
 
                     if (DefiningEveryThing.editTextC.Text != "")
@@ -1175,8 +1164,7 @@ namespace RoofFlash
 
                     else if (companyInfo.UOM == "English")
                     {
-                        zDBLReturn = Conv(DefiningEveryThing.editTextX.Text);
-                        xDBL = zDBLReturn;
+                        xDBL = Conv(DefiningEveryThing.editTextX.Text);
                     }
 
                     if (DefiningEveryThing.editTextX.Text != "")
@@ -1221,8 +1209,7 @@ namespace RoofFlash
 
                     else if (companyInfo.UOM == "English")
                     {
-                        aDBLReturn = Conv(DefiningEveryThing.editTextY.Text);
-                        yDBL = aDBLReturn;
+                        yDBL = Conv(DefiningEveryThing.editTextY.Text);
                     }
 
                     if (DefiningEveryThing.editTextY.Text != "")
@@ -1265,8 +1252,7 @@ namespace RoofFlash
                     }
                     else if (companyInfo.UOM == "English")
                     {
-                        bDBLReturn = Conv(DefiningEveryThing.editTextZ.Text);
-                        zDBL = bDBLReturn;
+                        zDBL = Conv(DefiningEveryThing.editTextZ.Text);
                     }
                     if (DefiningEveryThing.editTextZ.Text != "")
                     {
