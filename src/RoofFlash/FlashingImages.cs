@@ -131,7 +131,7 @@ namespace RoofFlash
             public static bool Y = false;
             public static bool Z = false;
 
-            public static string imageFlashingName = ""; // ie XML file name??
+            public static string templatePath = "";
 
             // needed globally to write DXF files
             public static StreamWriter writeDxf;
@@ -307,7 +307,7 @@ namespace RoofFlash
 
                 XmlSerializer serializationComp = new XmlSerializer(typeof(CompanyManagementInfo));
 
-                string variableString = "";
+                string imageFolder = "";
 
                 CompanyManagementInfo companyInfo = new CompanyManagementInfo();
                 // An unreadable company file is deleted and English is used instead, for the
@@ -319,8 +319,8 @@ namespace RoofFlash
                     readerComp = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
                     companyInfo = (CompanyManagementInfo)serializationComp.Deserialize(readerComp);
                     readerComp.Close();
-                    variableString = Android.OS.Environment.ExternalStorageDirectory.Path;
-                    variableString = variableString + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/";
+                    imageFolder = Android.OS.Environment.ExternalStorageDirectory.Path;
+                    imageFolder = imageFolder + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/";
                 }
                 catch
                 {
@@ -332,13 +332,13 @@ namespace RoofFlash
                     {
                         System.IO.File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
                     }
-                    variableString = Android.OS.Environment.ExternalStorageDirectory.Path;
-                    variableString = variableString + "/documents/ExactFlashing/Images/" + "English" + "/";
+                    imageFolder = Android.OS.Environment.ExternalStorageDirectory.Path;
+                    imageFolder = imageFolder + "/documents/ExactFlashing/Images/" + "English" + "/";
                 }
 
-                DirectoryInfo dir = new DirectoryInfo(variableString);
+                DirectoryInfo dir = new DirectoryInfo(imageFolder);
                 // for some reason this ImageName = somename_somenumber.jpg, not just somename.jpg
-                string path = System.IO.Path.Combine(variableString, roofInfo.ImageName);
+                string path = System.IO.Path.Combine(imageFolder, roofInfo.ImageName);
                 var imgFile = new Java.IO.File(path);
                 Bitmap imageBit = BitmapFactory.DecodeFile(imgFile.AbsolutePath);
                 DefiningEveryThing.ImageFromFileGridView.SetImageBitmap(imageBit);
@@ -349,8 +349,7 @@ namespace RoofFlash
                 DirectoryInfo d = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/");
                 foreach (var fileJob in d.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
                 {
-                    string fileExtension = fileJob.Name;
-                    spinnerArray.Add(fileExtension);
+                    spinnerArray.Add(fileJob.Name);
                 }
                 ArrayAdapter<string> adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, spinnerArray);
                 adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
@@ -362,21 +361,21 @@ namespace RoofFlash
                 // every box visible. The last four characters are assumed to be ".ext".
                 string imageFileName = roofInfo.ImageName;
                 string imageFileNameTruncated = "";
-                string TypeCf = "";
-                int pos_ = imageFileName.LastIndexOf("_");
+                string boxLetters = "";
+                int underscoreIndex = imageFileName.LastIndexOf("_");
                 // Drops only "jpg", keeping the dot, so "xml" can be appended to find the matching
                 // template: "Valley_ABX." + "xml".
                 string imageFileNameTruncatedForXML = imageFileName.Substring(0, imageFileName.Length - 3);
-                if (pos_ >= 0)
+                if (underscoreIndex >= 0)
                 {
-                    imageFileNameTruncated = imageFileName.Substring(0, pos_);
-                    TypeCf = imageFileName.Substring(pos_ + 1);
-                    TypeCf = TypeCf.Substring(0, TypeCf.Length - 4);
+                    imageFileNameTruncated = imageFileName.Substring(0, underscoreIndex);
+                    boxLetters = imageFileName.Substring(underscoreIndex + 1);
+                    boxLetters = boxLetters.Substring(0, boxLetters.Length - 4);
                 }
                 else
                 {
                     imageFileNameTruncated = imageFileName.Substring(0, imageFileName.Length - 4);
-                    TypeCf = "";
+                    boxLetters = "";
                 }
                 DefiningEveryThing.EditTextImageName.Text = imageFileNameTruncated;
 
@@ -384,40 +383,40 @@ namespace RoofFlash
                 //REMOVE THE EDIT FIELDS IF ITS NOT REQUIRED - ONLY IF ITS ,CF , OK 
                 try
                 {
-                    if (!TypeCf.Contains("A") && pos_ >= 0)
+                    if (!boxLetters.Contains("A") && underscoreIndex >= 0)
                     {
 
                         DefiningEveryThing.editTextA.Visibility = ViewStates.Gone;
                         DefiningEveryThing.textA.Visibility = ViewStates.Gone;
                         DefiningEveryThing.A = true;
                     }
-                    if (!TypeCf.Contains("B") && pos_ >= 0)
+                    if (!boxLetters.Contains("B") && underscoreIndex >= 0)
                     {
                         DefiningEveryThing.editTextB.Visibility = ViewStates.Gone;
                         DefiningEveryThing.textB.Visibility = ViewStates.Gone;
                         DefiningEveryThing.B = true;
                     }
-                    if (!TypeCf.Contains("C") && pos_ >= 0)
+                    if (!boxLetters.Contains("C") && underscoreIndex >= 0)
                     {
                         DefiningEveryThing.editTextC.Visibility = ViewStates.Gone;
                         DefiningEveryThing.textC.Visibility = ViewStates.Gone;
                         DefiningEveryThing.C = true;
                     }
 
-                    if (!TypeCf.Contains("X") && pos_ >= 0)
+                    if (!boxLetters.Contains("X") && underscoreIndex >= 0)
                     {
                         DefiningEveryThing.editTextX.Visibility = ViewStates.Gone;
                         DefiningEveryThing.textX.Visibility = ViewStates.Gone;
                         DefiningEveryThing.X = true;
                     }
 
-                    if (!TypeCf.Contains("Y") && pos_ >= 0)
+                    if (!boxLetters.Contains("Y") && underscoreIndex >= 0)
                     {
                         DefiningEveryThing.editTextY.Visibility = ViewStates.Gone;
                         DefiningEveryThing.textY.Visibility = ViewStates.Gone;
                         DefiningEveryThing.Y = true;
                     }
-                    if (!TypeCf.Contains("Z") && pos_ >= 0)
+                    if (!boxLetters.Contains("Z") && underscoreIndex >= 0)
                     {
                         DefiningEveryThing.editTextZ.Visibility = ViewStates.Gone;
                         DefiningEveryThing.textZ.Visibility = ViewStates.Gone;
@@ -436,7 +435,7 @@ namespace RoofFlash
                 //this is the save button for editing an existing file
                 DefiningEveryThing.btnSaveAnother.Click += (sender, e) =>
                 {
-                    string ImageFileName = "";
+                    string templateFileName = "";
                     string DXFfilename = "";
 
                     // "Valley_R007.xml" becomes "Valley_R007." + "dxf", so the drawing sits next
@@ -453,10 +452,10 @@ namespace RoofFlash
 
                         // The template path comes from the loaded record's image name with "xml"
                         // in place of "jpg", under the company unit folder.
-                        ImageFileName = imageFileName.Substring(0, imageFileName.Length - 3);
-                        ImageFileName += "xml";
+                        templateFileName = imageFileName.Substring(0, imageFileName.Length - 3);
+                        templateFileName += "xml";
 
-                        DefiningEveryThing.imageFlashingName = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", ImageFileName);
+                        DefiningEveryThing.templatePath = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", templateFileName);
 
                         //CALL THE DXF FILE NOW 
                         processDXF();
@@ -567,59 +566,59 @@ namespace RoofFlash
             string imageFileNameTruncated = ""; // ie without the comment file or 2 in it
             string imageFileNameTruncatedForXML = "";
             imageFileNameTruncatedForXML = imageFileName.Substring(0, imageFileName.Length - 3);
-            string TypeCf = "";
+            string boxLetters = "";
             //check for the A B C D etc
-            int pos_ = imageFileName.LastIndexOf("_");
-            if (pos_ >= 0)
+            int underscoreIndex = imageFileName.LastIndexOf("_");
+            if (underscoreIndex >= 0)
             {
-                imageFileNameTruncated = imageFileName.Substring(0, pos_);
-                TypeCf = imageFileName.Substring(pos_ + 1);
-                TypeCf = TypeCf.Substring(0, TypeCf.Length - 4);
+                imageFileNameTruncated = imageFileName.Substring(0, underscoreIndex);
+                boxLetters = imageFileName.Substring(underscoreIndex + 1);
+                boxLetters = boxLetters.Substring(0, boxLetters.Length - 4);
             }
             else
             {
                 imageFileNameTruncated = imageFileName.Substring(0, imageFileName.Length - 4);
-                TypeCf = "";
+                boxLetters = "";
             }
 
             DefiningEveryThing.EditTextImageName.Text = imageFileNameTruncated;
 
             try
             {
-                if (!TypeCf.Contains("A") && pos_ >= 0)
+                if (!boxLetters.Contains("A") && underscoreIndex >= 0)
                 {
 
                     DefiningEveryThing.editTextA.Visibility = ViewStates.Gone;
                     DefiningEveryThing.textA.Visibility = ViewStates.Gone;
                     DefiningEveryThing.A = true;
                 }
-                if (!TypeCf.Contains("B") && pos_ >= 0)
+                if (!boxLetters.Contains("B") && underscoreIndex >= 0)
                 {
                     DefiningEveryThing.editTextB.Visibility = ViewStates.Gone;
                     DefiningEveryThing.textB.Visibility = ViewStates.Gone;
                     DefiningEveryThing.B = true;
                 }
-                if (!TypeCf.Contains("C") && pos_ >= 0)
+                if (!boxLetters.Contains("C") && underscoreIndex >= 0)
                 {
                     DefiningEveryThing.editTextC.Visibility = ViewStates.Gone;
                     DefiningEveryThing.textC.Visibility = ViewStates.Gone;
                     DefiningEveryThing.C = true;
                 }
 
-                if (!TypeCf.Contains("X") && pos_ >= 0)
+                if (!boxLetters.Contains("X") && underscoreIndex >= 0)
                 {
                     DefiningEveryThing.editTextX.Visibility = ViewStates.Gone;
                     DefiningEveryThing.textX.Visibility = ViewStates.Gone;
                     DefiningEveryThing.X = true;
                 }
 
-                if (!TypeCf.Contains("Y") && pos_ >= 0)
+                if (!boxLetters.Contains("Y") && underscoreIndex >= 0)
                 {
                     DefiningEveryThing.editTextY.Visibility = ViewStates.Gone;
                     DefiningEveryThing.textY.Visibility = ViewStates.Gone;
                     DefiningEveryThing.Y = true;
                 }
-                if (!TypeCf.Contains("Z") && pos_ >= 0)
+                if (!boxLetters.Contains("Z") && underscoreIndex >= 0)
                 {
                     DefiningEveryThing.editTextZ.Visibility = ViewStates.Gone;
                     DefiningEveryThing.textZ.Visibility = ViewStates.Gone;
@@ -651,19 +650,19 @@ namespace RoofFlash
             reader.Close();
 
 
-            string variableString = Android.OS.Environment.ExternalStorageDirectory.Path;
-			 variableString = variableString + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/";
+            string imageFolder = Android.OS.Environment.ExternalStorageDirectory.Path;
+			 imageFolder = imageFolder + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/";
 
 
-            DirectoryInfo imageDir = new DirectoryInfo(variableString);
+            DirectoryInfo imageDir = new DirectoryInfo(imageFolder);
             foreach (var file in imageDir.GetFiles("*.*", SearchOption.TopDirectoryOnly))
             {
                 // Only the file whose name matches the grid selection exactly is decoded and
                 // shown.
-                if (file.Name.ToString() == Variables.GridViewImageSelected)  //this is how it gets the correct image from the image list form
+                if (file.Name == Variables.GridViewImageSelected)  //this is how it gets the correct image from the image list form
                 {
 
-                    string path = System.IO.Path.Combine(variableString, Variables.GridViewImageSelected);
+                    string path = System.IO.Path.Combine(imageFolder, Variables.GridViewImageSelected);
                     var imgFile = new Java.IO.File(path);
                     Bitmap imageBit = BitmapFactory.DecodeFile(imgFile.AbsolutePath);
                     DefiningEveryThing.ImageFromFileGridView.SetImageBitmap(imageBit);
@@ -677,8 +676,7 @@ namespace RoofFlash
             DirectoryInfo d = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/");//ie the folders 
             foreach (var fileJob in d.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
             {
-                string fileExtension = fileJob.Name;
-                spinnerArray.Add(fileExtension);
+                spinnerArray.Add(fileJob.Name);
             }
             ArrayAdapter<string> adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, spinnerArray);
 
@@ -714,14 +712,14 @@ namespace RoofFlash
             Button btnSave = FindViewById<Button>(Resource.Id.btnSaveAnother);
             btnSave.Click += (sender, e) =>
             {
-                string variableGenerateJobNo = "";
-                string General = "";
-                string ReferenceNumberMore = "";
+                string referencePrefix = "";
+                string xmlPath = "";
+                string referenceNumber = "";
 
                 // Any text already in Ref becomes a prefix for the number that follows.
                 if (DefiningEveryThing.editTextRef.Text != "")
                 {
-                    variableGenerateJobNo = DefiningEveryThing.editTextRef.Text;
+                    referencePrefix = DefiningEveryThing.editTextRef.Text;
                 }
 
                 string dir = Android.OS.Environment.ExternalStorageDirectory.Path;
@@ -742,26 +740,26 @@ namespace RoofFlash
                 {
                     //This is a do while loop, and what it does is tests if the file exists -if not it saves it if it does the start number goes up one 
                     Variables.ReferenceForFile += 1;
-                    ReferenceNumberMore = System.Convert.ToString(Variables.ReferenceForFile);
-                    if (ReferenceNumberMore.Length == 1)
+                    referenceNumber = System.Convert.ToString(Variables.ReferenceForFile);
+                    if (referenceNumber.Length == 1)
                     {
-                        ReferenceNumberMore = "00" + ReferenceNumberMore;
+                        referenceNumber = "00" + referenceNumber;
                     }
-                    if (ReferenceNumberMore.Length == 2)
+                    if (referenceNumber.Length == 2)
                     {
-                        ReferenceNumberMore = "0" + ReferenceNumberMore;
+                        referenceNumber = "0" + referenceNumber;
                     }
 
-                    DefiningEveryThing.editTextRef.Text = variableGenerateJobNo + ReferenceNumberMore;
-                    General = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
+                    DefiningEveryThing.editTextRef.Text = referencePrefix + referenceNumber;
+                    xmlPath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
                     // The DXF path must be set inside the loop so that it matches the final XML
                     // name. writeDxf opens it lazily.
                     Variables.dxfFilename = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".dxf");
                 }
-                while (System.IO.File.Exists(General));
+                while (System.IO.File.Exists(xmlPath));
                 //END
 
-                General = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
+                xmlPath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
 
                 string dirPath = Android.OS.Environment.ExternalStorageDirectory.Path;
                 string path = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Jobs/", Variables.spinJobNumbers.SelectedItem.ToString());
@@ -769,7 +767,7 @@ namespace RoofFlash
                 // it. CreateDirectory does nothing if the folder already exists.
                 Directory.CreateDirectory(path);
 
-                DefiningEveryThing.imageFlashingName = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
+                DefiningEveryThing.templatePath = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
 
                 //CALL THE DXF FILE NOW 
                 processDXF();
@@ -794,7 +792,7 @@ namespace RoofFlash
                                             , DefiningEveryThing.editTextRef.Text);
 
                     StreamWriter XMLFile;
-                    XMLFile = new StreamWriter(General);
+                    XMLFile = new StreamWriter(xmlPath);
                     serialization.Serialize(XMLFile, roofInfo);
                     XMLFile.Close();
                     // The flag is consumed here so that the next save starts out false.
@@ -810,7 +808,7 @@ namespace RoofFlash
                 {
                     //except if the DXF file does not work
                     // Nothing was saved, so the boxes keep what was typed, Ref its typed prefix.
-                    DefiningEveryThing.editTextRef.Text = variableGenerateJobNo;
+                    DefiningEveryThing.editTextRef.Text = referencePrefix;
                     new Android.App.AlertDialog.Builder(this).SetTitle("Error").SetMessage("Input Error in the One or more of the Text Boxes").SetPositiveButton("OK", (s, ev) => { }).Show();
                 }
             };//end of save
@@ -820,7 +818,7 @@ namespace RoofFlash
             Button btn = FindViewById<Button>(Resource.Id.btnSaveAndReturn);
             btn.Click += (sender, e) =>
             {
-                // In edit mode this button is hidden at 245, so this first branch is reached only
+                // In edit mode this button is hidden, so this first branch is reached only
                 // if FileNameForEditing is still set from an earlier visit.
                 if (Variables.FileNameForEditing != null && Variables.FileNameForEditing != "")
                 {
@@ -828,7 +826,7 @@ namespace RoofFlash
                     string path = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.JobNumberOnEditForm + "/" + Variables.FileNameForEditing);
 
 
-                    DefiningEveryThing.imageFlashingName = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
+                    DefiningEveryThing.templatePath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
 
                     string DXFfilename = "";
                     DXFfilename = Variables.FileNameForEditing.Substring(0, Variables.FileNameForEditing.Length - 3);
@@ -869,12 +867,12 @@ namespace RoofFlash
                 }
                 else
                 {
-                    string variableGenerateJobNo = "";
-                    string ReferenceNumberMore = "";
+                    string referencePrefix = "";
+                    string referenceNumber = "";
 
                     if (DefiningEveryThing.editTextRef.Text != "")
                     {
-                        variableGenerateJobNo = DefiningEveryThing.editTextRef.Text;
+                        referencePrefix = DefiningEveryThing.editTextRef.Text;
                     }
 
                     // global start number is int Variables.ReferenceForFile
@@ -882,31 +880,31 @@ namespace RoofFlash
 
                     string dir = Android.OS.Environment.ExternalStorageDirectory.Path;
 
-                    DefiningEveryThing.imageFlashingName = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
+                    DefiningEveryThing.templatePath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
 
 
-                    string pathAlt = "";
+                    string xmlPath = "";
                     // Same numbering rule as the save button: three-digit zero padding after an
                     // optional typed prefix, skipping names that already exist.
                     do//this is the reference number setting - its called when being saved, as it is saved
                     {
                         //tests if the file exists -if not it saves it if it does the start number goes up one 
                         Variables.ReferenceForFile += 1;
-                        ReferenceNumberMore = System.Convert.ToString(Variables.ReferenceForFile);
-                        if (ReferenceNumberMore.Length == 1)
+                        referenceNumber = System.Convert.ToString(Variables.ReferenceForFile);
+                        if (referenceNumber.Length == 1)
                         {
-                            ReferenceNumberMore = "00" + ReferenceNumberMore;
+                            referenceNumber = "00" + referenceNumber;
                         }
-                        if (ReferenceNumberMore.Length == 2)
+                        if (referenceNumber.Length == 2)
                         {
-                            ReferenceNumberMore = "0" + ReferenceNumberMore;
+                            referenceNumber = "0" + referenceNumber;
                         }
-                        DefiningEveryThing.editTextRef.Text = variableGenerateJobNo + ReferenceNumberMore;
-                        pathAlt = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
+                        DefiningEveryThing.editTextRef.Text = referencePrefix + referenceNumber;
+                        xmlPath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
                         Variables.dxfFilename = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".dxf");
 
                     }
-                    while (System.IO.File.Exists(pathAlt));
+                    while (System.IO.File.Exists(xmlPath));
                     //END - HERE
 
 
@@ -934,7 +932,7 @@ namespace RoofFlash
                                                 , DefiningEveryThing.editTextRef.Text);
 
                         StreamWriter XMLFile;
-                        XMLFile = new StreamWriter(pathAlt);
+                        XMLFile = new StreamWriter(xmlPath);
 
                         serialization.Serialize(XMLFile, roofInfo);
                         XMLFile.Close();
@@ -1267,11 +1265,11 @@ namespace RoofFlash
                 }
             }
             // The template is the XML that matches the image name, built by the caller into
-            // imageFlashingName. Each Parameter is one step from the previous point: a length and
+            // templatePath. Each Parameter is one step from the previous point: a length and
             // a direction in degrees.
             if (check == true)
             {
-                XmlTextReader textReader = new XmlTextReader(DefiningEveryThing.imageFlashingName);
+                XmlTextReader textReader = new XmlTextReader(DefiningEveryThing.templatePath);
                 // No resolver is set, so DTDs and external entities in the template are not
                 // fetched.
                 textReader.XmlResolver = null;
@@ -1502,7 +1500,7 @@ namespace RoofFlash
                     // The reader is released even if a bad attribute throws. The exception still
                     // propagates to the caller after this.
                     if (textReader != null)
-                        ((IDisposable)textReader).Dispose();
+                        textReader.Dispose();
                 }
 
                 // -1 closes the polyline and the file. The coordinates passed here are ignored for
@@ -1647,27 +1645,27 @@ namespace RoofFlash
             string imageFileNameTruncatedForXML = ""; // ie without the comment file or 2 in it
             // Keeps the dot so that "xml" can be appended to give the template name.
             imageFileNameTruncatedForXML = imageFileName.Substring(0, imageFileName.Length - 3);
-            string TypeCf = "";
-            int pos_ = imageFileName.LastIndexOf("_");
-            if (pos_ >= 0)
+            string boxLetters = "";
+            int underscoreIndex = imageFileName.LastIndexOf("_");
+            if (underscoreIndex >= 0)
             {
-                imageFileNameTruncated = imageFileName.Substring(0, pos_);
-                TypeCf = imageFileName.Substring(pos_ + 1);
-                TypeCf = TypeCf.Substring(0, TypeCf.Length - 4);
+                imageFileNameTruncated = imageFileName.Substring(0, underscoreIndex);
+                boxLetters = imageFileName.Substring(underscoreIndex + 1);
+                boxLetters = boxLetters.Substring(0, boxLetters.Length - 4);
             }
             else
             {
                 imageFileNameTruncated = imageFileName.Substring(0, imageFileName.Length - 4);
-                TypeCf = "";
+                boxLetters = "";
             }
 
             //get the prefex start number
-            string General = "";
-            string variableGenerateJobNo = "";
-            string ReferenceNumberMore = "";
+            string xmlPath = "";
+            string referencePrefix = "";
+            string referenceNumber = "";
             if (DefiningEveryThing.editTextRef.Text != "")
             {
-                variableGenerateJobNo = DefiningEveryThing.editTextRef.Text;
+                referencePrefix = DefiningEveryThing.editTextRef.Text;
             }
 
             // global start number is int Variables.ReferenceForFile
@@ -1687,28 +1685,28 @@ namespace RoofFlash
             {
                 //This is a do while loop, and what it does is tests if the file exists -if not it saves it if it does the start number goes up one 
                 Variables.ReferenceForFile += 1;
-                ReferenceNumberMore = System.Convert.ToString(Variables.ReferenceForFile);
-                if (ReferenceNumberMore.Length == 1)
+                referenceNumber = System.Convert.ToString(Variables.ReferenceForFile);
+                if (referenceNumber.Length == 1)
                 {
-                    ReferenceNumberMore = "00" + ReferenceNumberMore;
+                    referenceNumber = "00" + referenceNumber;
                 }
-                if (ReferenceNumberMore.Length == 2)
+                if (referenceNumber.Length == 2)
                 {
-                    ReferenceNumberMore = "0" + ReferenceNumberMore;
+                    referenceNumber = "0" + referenceNumber;
                 }
 
-                DefiningEveryThing.editTextRef.Text = variableGenerateJobNo + ReferenceNumberMore;
-                General = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
+                DefiningEveryThing.editTextRef.Text = referencePrefix + referenceNumber;
+                xmlPath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
                 Variables.dxfFilename = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".dxf");
             }
-            while (System.IO.File.Exists(General));
-            General = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
+            while (System.IO.File.Exists(xmlPath));
+            xmlPath = System.IO.Path.Combine(dir + "/documents/ExactFlashing/Jobs/" + Variables.spinJobNumbers.SelectedItem.ToString(), imageFileNameTruncated + "_" + DefiningEveryThing.editTextRef.Text + ".xml");
 
             string dirPath = Android.OS.Environment.ExternalStorageDirectory.Path;
             string path = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Jobs/", Variables.spinJobNumbers.SelectedItem.ToString());
             Directory.CreateDirectory(path);
 
-            DefiningEveryThing.imageFlashingName = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
+            DefiningEveryThing.templatePath = System.IO.Path.Combine(dirPath + "/documents/ExactFlashing/Images/" + companyInfo.UOM + "/", imageFileNameTruncatedForXML + "xml");
 
             //CALL THE DXF FILE NOW 
             processDXF();
@@ -1733,7 +1731,7 @@ namespace RoofFlash
                                         , DefiningEveryThing.editTextRef.Text);
 
                 StreamWriter XMLFile;
-                XMLFile = new StreamWriter(General);
+                XMLFile = new StreamWriter(xmlPath);
                 serialization.Serialize(XMLFile, roofInfo);
                 XMLFile.Close();
                 Variables.savedSuccessfully = false;
@@ -1767,8 +1765,7 @@ namespace RoofFlash
              .First();
 
                 XmlSerializer serialization = new XmlSerializer(typeof(RoofFlashInfo));
-                string newTestString = recentFile.ToString();
-                reader = new StreamReader(newTestString);
+                reader = new StreamReader(recentFile.ToString());
                 RoofFlashInfo roofInfo = new RoofFlashInfo();
 
                 roofInfo = (RoofFlashInfo)serialization.Deserialize(reader);
