@@ -141,7 +141,6 @@ namespace RoofFlash.Resources.Values
             }
             XmlSerializer Secondserialization = new XmlSerializer(typeof(DataOnTheForm));
 
-            string path;
             string documentspath = Android.OS.Environment.ExternalStorageDirectory.Path;
 
             // Each top-level folder under Jobs is one job number, and its folder name is what the
@@ -151,8 +150,7 @@ namespace RoofFlash.Resources.Values
             List<string> folderToList = new List<string>();
             foreach (DirectoryInfo dir in folder_receivePath.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
             {
-                path = dir.Name;
-                folderToList.Add(path);                
+                folderToList.Add(dir.Name);                
             }
 
             ArrayAdapter<string> adapter= new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, folderToList);
@@ -327,13 +325,13 @@ namespace RoofFlash.Resources.Values
             SaveDataBeforeSendingEmail();
 
             string graph = "";
-            List<string> graphList1 = new List<string>();
-            List<string> graphList = new List<string>();
-            List<string> path = new List<string>();
+            List<string> customerLines = new List<string>();
+            List<string> companyLines = new List<string>();
+            List<string> flashingLines = new List<string>();
 
             List<Android.OS.IParcelable> uris = new List<Android.OS.IParcelable>();
             Intent emailIntent = new Intent(Android.Content.Intent.ActionSendMultiple);
-            string z = EmailClassVariables.spinnerJobNo.SelectedItem.ToString();
+            string jobNumber = EmailClassVariables.spinnerJobNo.SelectedItem.ToString();
 
                       
             string path1 = "";
@@ -353,7 +351,7 @@ namespace RoofFlash.Resources.Values
 
                 // Only the folder whose name equals the selected job is processed. Every other job
                 // folder is skipped.
-                if ((actual+"/"+z+"/") == path1)
+                if ((actual+"/"+jobNumber+"/") == path1)
                 {
                     DirectoryInfo dir1 = new DirectoryInfo(path1);
 
@@ -499,12 +497,12 @@ namespace RoofFlash.Resources.Values
 
             #endregion FindFolders
 
-            string Widths = "";
-            string numberOF = "";
+            string numberOffLabel = "";
+            string referenceLabel = "";
 
-            string eWidths = "";
-            string enumberOF = "";
-            string eReferenceMail = "";
+            string lengthColumn = "";
+            string numberOffColumn = "";
+            string referenceColumn = "";
 
             for (int flashIndex = 0; flashIndex < EmailFlashes.Count; flashIndex++)
             {
@@ -519,20 +517,20 @@ namespace RoofFlash.Resources.Values
                     graph += "\nFlashing File Name: " + EmailFlashes[flashIndex].ImageFileName;
                     graph += "\nFlashing Comment: " + EmailFlashes[flashIndex].FlashingComment;
 
-                    path.Add("Color: " + EmailFlashes[flashIndex].Color);
-                    path.Add("Coating: " + EmailFlashes[flashIndex].Coating);
-                    path.Add("Thickness: " + EmailFlashes[flashIndex].Thickeness);
-                    path.Add("RoofType: " + EmailFlashes[flashIndex].RoofType);
+                    flashingLines.Add("Color: " + EmailFlashes[flashIndex].Color);
+                    flashingLines.Add("Coating: " + EmailFlashes[flashIndex].Coating);
+                    flashingLines.Add("Thickness: " + EmailFlashes[flashIndex].Thickeness);
+                    flashingLines.Add("RoofType: " + EmailFlashes[flashIndex].RoofType);
                     // The PDF uses the shortened image name, while the e-mail body uses the full
                     // file name.
-                    path.Add ("Flashing Name: " + EmailFlashes[flashIndex].ImageFileNameTruncated); 
+                    flashingLines.Add ("Flashing Name: " + EmailFlashes[flashIndex].ImageFileNameTruncated); 
                     if (EmailFlashes[flashIndex].FlashingComment != "")
                     {
-                        path.Add("Flashing Comment: " + EmailFlashes[flashIndex].FlashingComment);
+                        flashingLines.Add("Flashing Comment: " + EmailFlashes[flashIndex].FlashingComment);
                     }
                     // Images are looked up in a subfolder named after the company's unit of
                     // measure.
-                    path.Add("Flashing Path: " + Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/" + companymanagement.UOM + "/" + EmailFlashes[flashIndex].ImageFileName);
+                    flashingLines.Add("Flashing Path: " + Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/" + companymanagement.UOM + "/" + EmailFlashes[flashIndex].ImageFileName);
 
                     if (EmailFlashes[flashIndex].ImageFileName != null)
                     {
@@ -546,38 +544,38 @@ namespace RoofFlash.Resources.Values
                     for (int flashDims = 0; flashDims < EmailFlashes[flashIndex].flashingDims.Count; flashDims++)
                     {
                         graph += "\n-----------\n";
-                        path.Add("-----------");
+                        flashingLines.Add("-----------");
                         // Only the dimensions that have a value are listed. Empty or null ones are
                         // left out of both the body and the PDF.
                         if (EmailFlashes[flashIndex].flashingDims[flashDims].A != null && EmailFlashes[flashIndex].flashingDims[flashDims].A!="")
                         {
                             graph += "\nA:" + EmailFlashes[flashIndex].flashingDims[flashDims].A;
-                            path.Add("A:" + EmailFlashes[flashIndex].flashingDims[flashDims].A);
+                            flashingLines.Add("A:" + EmailFlashes[flashIndex].flashingDims[flashDims].A);
                         }
                         if (EmailFlashes[flashIndex].flashingDims[flashDims].B != null && EmailFlashes[flashIndex].flashingDims[flashDims].B != "")
                         {
                             graph += "\nB:" + EmailFlashes[flashIndex].flashingDims[flashDims].B;
-                            path.Add("B:" + EmailFlashes[flashIndex].flashingDims[flashDims].B);
+                            flashingLines.Add("B:" + EmailFlashes[flashIndex].flashingDims[flashDims].B);
                         }
                         if (EmailFlashes[flashIndex].flashingDims[flashDims].C != null && EmailFlashes[flashIndex].flashingDims[flashDims].C != "")
                         {
                             graph += "\nC:" + EmailFlashes[flashIndex].flashingDims[flashDims].C;
-                            path.Add("C:" + EmailFlashes[flashIndex].flashingDims[flashDims].C);
+                            flashingLines.Add("C:" + EmailFlashes[flashIndex].flashingDims[flashDims].C);
                         }
                         if (EmailFlashes[flashIndex].flashingDims[flashDims].X != null && EmailFlashes[flashIndex].flashingDims[flashDims].X != "")
                         {
                             graph += "\nX:" + EmailFlashes[flashIndex].flashingDims[flashDims].X;
-                            path.Add("X:" + EmailFlashes[flashIndex].flashingDims[flashDims].X);
+                            flashingLines.Add("X:" + EmailFlashes[flashIndex].flashingDims[flashDims].X);
                         }
                         if (EmailFlashes[flashIndex].flashingDims[flashDims].Y != null && EmailFlashes[flashIndex].flashingDims[flashDims].Y != "")
                         {
                             graph += "\nY:" + EmailFlashes[flashIndex].flashingDims[flashDims].Y;
-                            path.Add("Y:" + EmailFlashes[flashIndex].flashingDims[flashDims].Y);
+                            flashingLines.Add("Y:" + EmailFlashes[flashIndex].flashingDims[flashDims].Y);
                         }
                         if (EmailFlashes[flashIndex].flashingDims[flashDims].Z != null && EmailFlashes[flashIndex].flashingDims[flashDims].Z != "")
                         {
                             graph += "\nZ:" + EmailFlashes[flashIndex].flashingDims[flashDims].Z;
-                            path.Add("Z:" + EmailFlashes[flashIndex].flashingDims[flashDims].Z);
+                            flashingLines.Add("Z:" + EmailFlashes[flashIndex].flashingDims[flashDims].Z);
                         }
 
                         // FlashNoOff, FlashLength and FlashReference are parallel lists read at
@@ -585,33 +583,31 @@ namespace RoofFlash.Resources.Values
                         for (int flashNO = 0; flashNO < EmailFlashes[flashIndex].flashingDims[flashDims].FlashNoOff.Count; flashNO++)
                         {
                             graph += "\nLength: ";
-                            // Despite their names, Widths and numberOF hold the labels for the
-                            // count and the reference.
-                            Widths = "Number Off: ";
-                            numberOF = "Reference: ";
+                            numberOffLabel = "Number Off: ";
+                            referenceLabel = "Reference: ";
 
                             // The values are right-aligned into fixed-width columns. For example,
                             // length "2400" becomes 6 spaces plus "2400", which is 10 characters.
                             // "Number Off: " has 12 characters and is padded to 16. A count of "3"
                             // is padded to 5. "Reference: " has 11 characters and is padded to 15,
                             // and the reference itself is padded to 10.
-                            eWidths = string.Format("{0,10}", EmailFlashes[flashIndex].flashingDims[flashDims].FlashLength[flashNO]);
-                            enumberOF = string.Format("{0,16}", Widths);
-                            enumberOF += string.Format("{0,5}", EmailFlashes[flashIndex].flashingDims[flashDims].FlashNoOff[flashNO]);
-                            eReferenceMail = string.Format("{0,15}", numberOF);
-                            eReferenceMail += string.Format("{0,10}", EmailFlashes[flashIndex].flashingDims[flashDims].FlashReference[flashNO]);
+                            lengthColumn = string.Format("{0,10}", EmailFlashes[flashIndex].flashingDims[flashDims].FlashLength[flashNO]);
+                            numberOffColumn = string.Format("{0,16}", numberOffLabel);
+                            numberOffColumn += string.Format("{0,5}", EmailFlashes[flashIndex].flashingDims[flashDims].FlashNoOff[flashNO]);
+                            referenceColumn = string.Format("{0,15}", referenceLabel);
+                            referenceColumn += string.Format("{0,10}", EmailFlashes[flashIndex].flashingDims[flashDims].FlashReference[flashNO]);
 
                             // In the body, the length row is appended right after the "\nLength: "
                             // added above. The PDF line gets its own "Length: " prefix.
-                            graph = graph + eWidths + enumberOF + eReferenceMail;
-                            path.Add("Length: " + eWidths + enumberOF + eReferenceMail);
+                            graph = graph + lengthColumn + numberOffColumn + referenceColumn;
+                            flashingLines.Add("Length: " + lengthColumn + numberOffColumn + referenceColumn);
                             
                         }
                         
                         
                     }
                     graph += "\n===============================\n";
-                    path.Add("===============================");
+                    flashingLines.Add("===============================");
                     
                     
                        
@@ -664,35 +660,34 @@ namespace RoofFlash.Resources.Values
 
                     
 
-                    // graphList is the company block, graphList1 is the job and client block, and
-                    // path is the per-flashing lines. All three are handed to CreatePDF in that
-                    // order.
-                    graphList.Add("Company Name: " + companymanagement1.CompanyName);
-                    graphList.Add("Address1: " + companymanagement1.Address1);
-                    graphList.Add("Address2: " + companymanagement1.Address2);
-                    graphList.Add("City: " + companymanagement1.City);
-                    graphList.Add("State: " + companymanagement1.State);
-                    graphList.Add("ZipCode: " + companymanagement1.ZipCode);
-                    graphList.Add("Phone: " + companymanagement1.Phone);
-                    graphList.Add("Fax: " + companymanagement1.Fax);
-                    graphList.Add("Mobile Phone: " + companymanagement1.MobilePhone);
-                    graphList.Add("Email: " + companymanagement1.SendersEmail);
+                    // The company block, the job and client block and the per-flashing lines are
+                    // handed to CreatePDF in that order.
+                    companyLines.Add("Company Name: " + companymanagement1.CompanyName);
+                    companyLines.Add("Address1: " + companymanagement1.Address1);
+                    companyLines.Add("Address2: " + companymanagement1.Address2);
+                    companyLines.Add("City: " + companymanagement1.City);
+                    companyLines.Add("State: " + companymanagement1.State);
+                    companyLines.Add("ZipCode: " + companymanagement1.ZipCode);
+                    companyLines.Add("Phone: " + companymanagement1.Phone);
+                    companyLines.Add("Fax: " + companymanagement1.Fax);
+                    companyLines.Add("Mobile Phone: " + companymanagement1.MobilePhone);
+                    companyLines.Add("Email: " + companymanagement1.SendersEmail);
 
 
                     // Each line starts with the on-screen label text, so relabelling a TextView in
                     // the layout also changes the PDF and the e-mail.
-                    graphList1.Add(EmailClassVariables.TextDate.Text + " " + EmailClassVariables.EditTextDate.Text);
-                    graphList1.Add("Job Number: " + EmailClassVariables.spinnerJobNo.SelectedItem.ToString());
-                    graphList1.Add("Client Name:  " + graph2.Cname);
-                    graphList1.Add("Address 1: " + graph2.Address1);
-                    graphList1.Add("Address 2: " + graph2.Address2);
-                    graphList1.Add("City: " + graph2.City);
-                    graphList1.Add("Site Address: " + graph2.SiteAddress);
-                    graphList1.Add("Project: " + graph2.ProjectName);
-                    graphList1.Add(EmailClassVariables.textDateReq.Text+" "+EmailClassVariables.EditTextDateReq.Text);
-                    graphList1.Add(EmailClassVariables.TextOrder.Text+" "+EmailClassVariables.EditTextOrder.Text);
-                    graphList1.Add(EmailClassVariables.TextDelivery.Text+" " + EmailClassVariables.EditTextDelivery.Text);
-                    graphList1.Add(EmailClassVariables.textMob.Text+" " + EmailClassVariables.editTextMob.Text);
+                    customerLines.Add(EmailClassVariables.TextDate.Text + " " + EmailClassVariables.EditTextDate.Text);
+                    customerLines.Add("Job Number: " + EmailClassVariables.spinnerJobNo.SelectedItem.ToString());
+                    customerLines.Add("Client Name:  " + graph2.Cname);
+                    customerLines.Add("Address 1: " + graph2.Address1);
+                    customerLines.Add("Address 2: " + graph2.Address2);
+                    customerLines.Add("City: " + graph2.City);
+                    customerLines.Add("Site Address: " + graph2.SiteAddress);
+                    customerLines.Add("Project: " + graph2.ProjectName);
+                    customerLines.Add(EmailClassVariables.textDateReq.Text+" "+EmailClassVariables.EditTextDateReq.Text);
+                    customerLines.Add(EmailClassVariables.TextOrder.Text+" "+EmailClassVariables.EditTextOrder.Text);
+                    customerLines.Add(EmailClassVariables.TextDelivery.Text+" " + EmailClassVariables.EditTextDelivery.Text);
+                    customerLines.Add(EmailClassVariables.textMob.Text+" " + EmailClassVariables.editTextMob.Text);
                 // The old PDF is removed first, so the existence check after ImagesAndGraphics
                 // only attaches a file made on this send.
                 if (System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/ExactFlashing.pdf"))
@@ -700,7 +695,7 @@ namespace RoofFlash.Resources.Values
                     System.IO.File.Delete(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/ExactFlashing.pdf");
                 }
                     CreatePDF pdf = new CreatePDF();
-                    pdf.ImagesAndGraphics(graphList, graphList1, path);
+                    pdf.ImagesAndGraphics(companyLines, customerLines, flashingLines);
                     if (System.IO.File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Temp/ExactFlashing.pdf"))
                     {
                         file = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory+"/documents/ExactFlashing/Temp/ExactFlashing.pdf");
@@ -722,7 +717,7 @@ namespace RoofFlash.Resources.Values
 
                     emailIntent.PutExtra(Android.Content.Intent.ExtraEmail, new String[] { EmailClassVariables.editTextEmail.Text });
                    
-                    emailIntent.PutExtra(Android.Content.Intent.ExtraSubject, "Flashing Order - Job No: " + (z));                   
+                    emailIntent.PutExtra(Android.Content.Intent.ExtraSubject, "Flashing Order - Job No: " + jobNumber);                   
                     emailIntent.PutExtra(Android.Content.Intent.ExtraText, "Company Name:" + companymanagement1.CompanyName + "\nAddress1:" + companymanagement1.Address1 + "\nAddress2:" + companymanagement1.Address2 + "\nCity:" + companymanagement1.City + "\nState:" + companymanagement1.State + "\nZipCode:" + companymanagement1.ZipCode + "\nPhone:" + companymanagement1.Phone + "\nFax:" + companymanagement1.Fax + "\nMobile Phone:" + companymanagement1.MobilePhone + "\nSenders Email:" + companymanagement1.SendersEmail + "\n=======================\n\n\n" + EmailClassVariables.TextDate.Text + " " + EmailClassVariables.EditTextDate.Text + "\nJob Number:" + EmailClassVariables.spinnerJobNo.SelectedItem.ToString() +
                                                                      "\nClient Name:" + graph2.Cname + "\nAddress 1:" + graph2.Address1 + "\nAddress 2:" + graph2.Address2 + "\nCity:" + graph2.City + "\nSite Address:" + graph2.SiteAddress + "\nProject:" + graph2.ProjectName + "\n" +EmailClassVariables.textDateReq.Text+" " + EmailClassVariables.EditTextDateReq.Text + "\n" + EmailClassVariables.TextOrder.Text+" " + EmailClassVariables.EditTextOrder.Text + "\n" + EmailClassVariables.TextDelivery.Text+" " + EmailClassVariables.EditTextDelivery.Text + "\n" + EmailClassVariables.textMob.Text+" " + EmailClassVariables.editTextMob.Text + 
                                                                      "\n\n\n=======================\n" + graph);
