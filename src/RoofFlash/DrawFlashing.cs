@@ -144,8 +144,8 @@ namespace RoofFlash
 				}
 			}
                 context = c;
-				sddCardPathHead = sddCardPathHead + "/documents/ExactFlashing/Images/" + cmpinfo.UOM + "/";
-				DirectoryInfo dir = new DirectoryInfo(sddCardPathHead);
+				imageFolderPath = imageFolderPath + "/documents/ExactFlashing/Images/" + cmpinfo.UOM + "/";
+				DirectoryInfo dir = new DirectoryInfo(imageFolderPath);
 				if(dir.Exists){
 				ImageFilesInDir.Clear();
 				foreach (FileInfo file in dir.GetFiles("*.png*", SearchOption.TopDirectoryOnly))
@@ -160,8 +160,7 @@ namespace RoofFlash
 			public override int Count {
 				// Returns FilesInDirectory as the item count, so only the trial cap limits how
 				// many images are shown.
-				get { int[] items = new int[Variables.FilesInDirectory]; 
-					return items.Length;}		
+				get { return Variables.FilesInDirectory; }
 			}
 
 			
@@ -182,7 +181,7 @@ namespace RoofFlash
 				return 0;
 			}
 			
-			string sddCardPathHead = Android.OS.Environment.ExternalStorageDirectory.Path;
+			string imageFolderPath = Android.OS.Environment.ExternalStorageDirectory.Path;
 			public override View GetView (int position, View convertView, ViewGroup parent)
 			{
 			
@@ -195,12 +194,12 @@ namespace RoofFlash
 					
                     imageView = new ImageView(context);
 					DisplayMetrics dp = context.Resources.DisplayMetrics;
-					float pixels = 220;
-					float pixels2 = 150;
+					float widthDp = 220;
+					float heightDp = 150;
 					// Converts dp to pixels, rounding to nearest: 220 dp at density 2.0 gives 440
 					// px.
-					int width = (int) (pixels * dp.Density + 0.5f);
-					int height = (int) (pixels2 * dp.Density + 0.5f);
+					int width = (int) (widthDp * dp.Density + 0.5f);
+					int height = (int) (heightDp * dp.Density + 0.5f);
 						
 					imageView.LayoutParameters = new AbsListView.LayoutParams (width, height);
                     imageView.SetScaleType(ImageView.ScaleType.CenterCrop);
@@ -211,9 +210,7 @@ namespace RoofFlash
                     imageView = (ImageView)convertView;
                 }
 				
-				// sddCardPathHead holds the full unit folder path, since the constructor appended
-				// to it.
-				string filePath =  Path.Combine(sddCardPathHead, ImageFilesInDir[position]);
+				string filePath =  Path.Combine(imageFolderPath, ImageFilesInDir[position]);
 				
 				Java.IO.File file = new Java.IO.File(filePath);
 				// The full bitmap is decoded on every GetView call, recycled views included.
