@@ -86,14 +86,14 @@ namespace RoofFlash
 					if (items.Count <= 0)
 
 					{
-						Button editJob2 = FindViewById<Button>(Resource.Id.btnEdit);
-						Button DeleteJob2 = FindViewById<Button>(Resource.Id.btnDelete);
-						Button editJobFile2 = FindViewById<Button>(Resource.Id.btnEditFile);
-						Button deleteJobFile2 = FindViewById<Button>(Resource.Id.btnDeleteFile);
-						editJob2.Visibility = ViewStates.Visible;
-						DeleteJob2.Visibility = ViewStates.Visible;
-						editJobFile2.Visibility = ViewStates.Gone;
-						deleteJobFile2.Visibility = ViewStates.Gone;
+						Button editJob = FindViewById<Button>(Resource.Id.btnEdit);
+						Button DeleteJob = FindViewById<Button>(Resource.Id.btnDelete);
+						Button editJobFile = FindViewById<Button>(Resource.Id.btnEditFile);
+						Button deleteJobFile = FindViewById<Button>(Resource.Id.btnDeleteFile);
+						editJob.Visibility = ViewStates.Visible;
+						DeleteJob.Visibility = ViewStates.Visible;
+						editJobFile.Visibility = ViewStates.Gone;
+						deleteJobFile.Visibility = ViewStates.Gone;
 						// Tells the Edit handler to clear its old file list before refilling it.
 						GlobalVariables.itemsValue = true;
 						GlobalVariables.spinJobNumbersEditing.Visibility = ViewStates.Gone;
@@ -154,10 +154,10 @@ namespace RoofFlash
 			GlobalVariables.spinJobNumbers.Adapter = adapter;
 
 			Button DeleteJob = FindViewById<Button>(Resource.Id.btnDelete);
-			Button editJobFile2 = FindViewById<Button>(Resource.Id.btnEditFile);
-			Button deleteJobFile2 = FindViewById<Button>(Resource.Id.btnDeleteFile);
-			editJobFile2.Visibility = ViewStates.Gone;
-			deleteJobFile2.Visibility = ViewStates.Gone;
+			Button editJobFile = FindViewById<Button>(Resource.Id.btnEditFile);
+			Button deleteJobFile = FindViewById<Button>(Resource.Id.btnDeleteFile);
+			editJobFile.Visibility = ViewStates.Gone;
+			deleteJobFile.Visibility = ViewStates.Gone;
 			TextView TextSpin = FindViewById<TextView>(Resource.Id.Jobedit);
 			TextSpin.Visibility = ViewStates.Gone;
 			GlobalVariables.spinJobNumbersEditing.Visibility = ViewStates.Gone;
@@ -166,7 +166,6 @@ namespace RoofFlash
 			GlobalVariables.spinJobNumbers.SetSelection(GlobalVariables.PositionOfJobIDSpinner);
 			GlobalVariables.spinJobNumbers.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected);
 
-			Spinner edit = FindViewById<Spinner>(Resource.Id.spinnerNumber);
 
 
 			List<string> items2 = new List<string>();
@@ -247,8 +246,8 @@ namespace RoofFlash
 						GlobalVariables.spinJobNumbersEditing.Adapter = adapterJobNo;
 						DeleteJob.Visibility = ViewStates.Gone;
 						editJob.Visibility = ViewStates.Gone;
-						editJobFile2.Visibility = ViewStates.Visible;
-						deleteJobFile2.Visibility = ViewStates.Visible;
+						editJobFile.Visibility = ViewStates.Visible;
+						deleteJobFile.Visibility = ViewStates.Visible;
 						DeleteJob.Visibility = ViewStates.Gone;
 						return;
 
@@ -345,7 +344,7 @@ namespace RoofFlash
 			};
 
 
-			editJobFile2.Click += delegate
+			editJobFile.Click += delegate
 			{
 
 
@@ -373,7 +372,7 @@ namespace RoofFlash
 			};
 
 
-			deleteJobFile2.Click += delegate
+			deleteJobFile.Click += delegate
 			{
 
 
@@ -410,13 +409,13 @@ namespace RoofFlash
 
 		System.IO.File.Delete(JobNumberInDirectory + "/" + GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString());
 
-		string SAVEOrderFileName = GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString();
+		string dxfFileName = GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString();
 		// Replaces the last three characters, so "Order1.xml" gives "Order1.dxf", the drawing
 		// saved with the order.
-		SAVEOrderFileName = SAVEOrderFileName.Substring(0, GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString().Length - 3);
-		SAVEOrderFileName = SAVEOrderFileName + "dxf";
+		dxfFileName = dxfFileName.Substring(0, GlobalVariables.spinJobNumbersEditing.SelectedItem.ToString().Length - 3);
+		dxfFileName = dxfFileName + "dxf";
 		// File.Delete does nothing when the drawing file is missing.
-		System.IO.File.Delete(JobNumberInDirectory + "/" + SAVEOrderFileName);
+		System.IO.File.Delete(JobNumberInDirectory + "/" + dxfFileName);
 
 
 	}
