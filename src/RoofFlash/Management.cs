@@ -88,9 +88,9 @@ namespace RoofFlash
 			DefineVariablesManagement.spinMeasureMent.Adapter = adapter;
 			DefineVariablesManagement.spinMeasureMent.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs> (spinner_ItemSelected);
 			
-			string documentsPath = Android.OS.Environment.ExternalStorageDirectory.Path;
-			string studentDirectory = System.IO.Path.Combine(documentsPath + "/documents/ExactFlashing/Company Info");
-			string filename = System.IO.Path.Combine(studentDirectory + "/CompanyInfo.xml");
+			string sdCardPath = Android.OS.Environment.ExternalStorageDirectory.Path;
+			string companyFolder = System.IO.Path.Combine(sdCardPath + "/documents/ExactFlashing/Company Info");
+			string filename = System.IO.Path.Combine(companyFolder + "/CompanyInfo.xml");
 			
 
 			{				
@@ -104,29 +104,29 @@ namespace RoofFlash
 						try
 						{
 							XMLFile = new StreamReader(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Company Info/CompanyInfo.xml");
-							CompanyManagementInfo project = new CompanyManagementInfo();
+							CompanyManagementInfo company = new CompanyManagementInfo();
 							
 							// Reads the XMLFile information just one time on startup 
-							project = (CompanyManagementInfo) sr.Deserialize(XMLFile);
+							company = (CompanyManagementInfo) sr.Deserialize(XMLFile);
 							
 							for (int i = 0; i < DefineVariablesManagement.spinMeasureMent.Count; i++)
 							{
-							    if (DefineVariablesManagement.spinMeasureMent.GetItemAtPosition(i).ToString() == project.UOM)
+							    if (DefineVariablesManagement.spinMeasureMent.GetItemAtPosition(i).ToString() == company.UOM)
 							    {
 							        DefineVariablesManagement.spinMeasureMent.SetSelection(i);
 							    }
 							}
 				
-							DefineVariablesManagement.EditTxtCompany.Text = project.CompanyName;
-							DefineVariablesManagement.EditTxtAddress1.Text = project.Address1;
-							DefineVariablesManagement.EditTxtAddress2.Text = project.Address2;
-							DefineVariablesManagement.EditTxtCity.Text = project.City;
-							DefineVariablesManagement.EditTxtState.Text = project.State;
-							DefineVariablesManagement.EditTxtZipCode.Text = project.ZipCode;
-							DefineVariablesManagement.EditTxtPhone.Text = project.Phone;
-							DefineVariablesManagement.EditTxtFax.Text = project.Fax;
-							DefineVariablesManagement.EditTxtMobilePhone.Text = project.MobilePhone;
-							DefineVariablesManagement.EditTxtEmail.Text = project.SendersEmail;
+							DefineVariablesManagement.EditTxtCompany.Text = company.CompanyName;
+							DefineVariablesManagement.EditTxtAddress1.Text = company.Address1;
+							DefineVariablesManagement.EditTxtAddress2.Text = company.Address2;
+							DefineVariablesManagement.EditTxtCity.Text = company.City;
+							DefineVariablesManagement.EditTxtState.Text = company.State;
+							DefineVariablesManagement.EditTxtZipCode.Text = company.ZipCode;
+							DefineVariablesManagement.EditTxtPhone.Text = company.Phone;
+							DefineVariablesManagement.EditTxtFax.Text = company.Fax;
+							DefineVariablesManagement.EditTxtMobilePhone.Text = company.MobilePhone;
+							DefineVariablesManagement.EditTxtEmail.Text = company.SendersEmail;
 							
 							XMLFile.Close();
 						}
@@ -168,7 +168,7 @@ namespace RoofFlash
 						}
 					}					
 					
-					CompanyManagementInfo project = new CompanyManagementInfo(
+					CompanyManagementInfo company = new CompanyManagementInfo(
 						DefineVariablesManagement.globalUOM,
 						DefineVariablesManagement.EditTxtCompany.Text,
 						DefineVariablesManagement.EditTxtAddress1.Text,
@@ -182,7 +182,7 @@ namespace RoofFlash
 						DefineVariablesManagement.EditTxtEmail.Text);			 
 			 		
 			        StreamWriter XMLFile = new StreamWriter(filename);
-					ser.Serialize(XMLFile, project);
+					ser.Serialize(XMLFile, company);
 					XMLFile.Close();
 					
 					new AlertDialog.Builder(this).SetTitle("Information").SetMessage("Data Was Saved Successfully").SetPositiveButton("OK", delegate
@@ -199,12 +199,12 @@ namespace RoofFlash
 			
 			XmlSerializer ser = new XmlSerializer(typeof(CompanyManagementInfo));
 			
-			string documentsPath = Android.OS.Environment.ExternalStorageDirectory.Path;
-			string studentDirectory = System.IO.Path.Combine(documentsPath + "/documents/ExactFlashing/Company Info");
-			string filename = System.IO.Path.Combine(studentDirectory + "/CompanyInfo.xml");
+			string sdCardPath = Android.OS.Environment.ExternalStorageDirectory.Path;
+			string companyFolder = System.IO.Path.Combine(sdCardPath + "/documents/ExactFlashing/Company Info");
+			string filename = System.IO.Path.Combine(companyFolder + "/CompanyInfo.xml");
 			
 			
-			CompanyManagementInfo project = new CompanyManagementInfo(
+			CompanyManagementInfo company = new CompanyManagementInfo(
 					DefineVariablesManagement.globalUOM,
 					DefineVariablesManagement.EditTxtCompany.Text,
 					DefineVariablesManagement.EditTxtAddress1.Text,
@@ -218,7 +218,7 @@ namespace RoofFlash
 					DefineVariablesManagement.EditTxtEmail.Text);
 			 		
 			StreamWriter		XMLFile = new StreamWriter(filename, false);
-							ser.Serialize(XMLFile, project);
+							ser.Serialize(XMLFile, company);
 							XMLFile.Close();				
 		}				
 		public class DefineVariablesManagement {
