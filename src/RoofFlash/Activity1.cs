@@ -84,8 +84,7 @@ namespace RoofFlash
             DirectoryInfo di = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory + "/documents/ExactFlashing/Images/");
             foreach (var fi in di.GetFiles("*.png*", SearchOption.AllDirectories))
             {
-                string res = fi.Name;
-                result.Add(res);
+                result.Add(fi.Name);
             }
             
             if ((iTrial == 0 && result.Count <= 6) ||    // Number of original Flashing images

@@ -88,14 +88,14 @@ namespace RoofFlash
                     // The path is built from the same job-number text used as the folder name, so
                     // a job number is both a directory name and the key for its details.
                     reader1 = new StreamReader(pathToRead + "/Jobs/" + JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() + "/ProjectInfo/JobNoWithClientInfo.xml");
-                    Product p1b = new Product();
-                    p1b = (Product)serializer1.Deserialize(reader1);
-                    JobEntry.GlobalVariables.editTextClientName.Text = p1b.Cname;
-                    JobEntry.GlobalVariables.editTextAddress1.Text = p1b.Address1;
-                    JobEntry.GlobalVariables.editTextAddress2.Text = p1b.Address2;
-                    JobEntry.GlobalVariables.editTextCity.Text = p1b.City;
-                    JobEntry.GlobalVariables.editTextSiteAddress.Text = p1b.SiteAddress;
-                    JobEntry.GlobalVariables.editTextProject.Text = p1b.ProjectName;
+                    Product client = new Product();
+                    client = (Product)serializer1.Deserialize(reader1);
+                    JobEntry.GlobalVariables.editTextClientName.Text = client.Cname;
+                    JobEntry.GlobalVariables.editTextAddress1.Text = client.Address1;
+                    JobEntry.GlobalVariables.editTextAddress2.Text = client.Address2;
+                    JobEntry.GlobalVariables.editTextCity.Text = client.City;
+                    JobEntry.GlobalVariables.editTextSiteAddress.Text = client.SiteAddress;
+                    JobEntry.GlobalVariables.editTextProject.Text = client.ProjectName;
                     reader1.Close();
                 }
                 catch
@@ -199,11 +199,9 @@ namespace RoofFlash
         // Each top-level folder under Jobs is one job, and its name is the job number. The Jobs
         // folder was made above, so there is always one to list.
         DirectoryInfo d = new DirectoryInfo(sdCardPath + "Jobs/");
-        string RetrievingfileNames;
         foreach (var file in d.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
         {
-            RetrievingfileNames = file.Name;
-            JobItems.Add(RetrievingfileNames);
+            JobItems.Add(file.Name);
             // The job-number entry is hidden only when at least one job exists. With no jobs the
             // user types a new number straight away.
             JobEntry.GlobalVariables.editTextJobEntry.Visibility = ViewStates.Gone;
@@ -227,7 +225,7 @@ namespace RoofFlash
 
         btnSaveJob.Click += (sender, e) =>
             {
-                Product p1a = new Product(JobEntry.GlobalVariables.editTextClientName.Text, JobEntry.GlobalVariables.editTextAddress1.Text,
+                Product client = new Product(JobEntry.GlobalVariables.editTextClientName.Text, JobEntry.GlobalVariables.editTextAddress1.Text,
                     JobEntry.GlobalVariables.editTextAddress2.Text, JobEntry.GlobalVariables.editTextCity.Text, JobEntry.GlobalVariables.editTextSiteAddress.Text, JobEntry.GlobalVariables.editTextProject.Text);
                 // A blank job-number box means "save over the job selected in the spinner", unless
                 // New Job was pressed or there is no job to save over, in which case a blank
@@ -240,7 +238,7 @@ namespace RoofFlash
                         // Overwrites the selected job's details file. This assumes its ProjectInfo
                         // folder exists; spinner_ItemSelected creates it when a job is selected.
                         XMLFile = new StreamWriter(sdCardPath + "Jobs/" + JobEntry.GlobalVariables.spinnerJobNo.SelectedItem.ToString() + "/ProjectInfo/JobNoWithClientInfo.xml");
-                        serialization.Serialize(XMLFile, p1a);
+                        serialization.Serialize(XMLFile, client);
                         XMLFile.Close();
                         new AlertDialog.Builder(this)
                         .SetTitle("Information")
@@ -273,7 +271,7 @@ namespace RoofFlash
 
                 StreamWriter XMLFile1;
                 XMLFile1 = new StreamWriter(sdCardPath + "/Jobs/" + JobEntry.GlobalVariables.editTextJobEntry.Text + "/ProjectInfo/JobNoWithClientInfo.xml");
-                serialization.Serialize(XMLFile1, p1a);
+                serialization.Serialize(XMLFile1, client);
                 XMLFile1.Close();
 
                 //Job Synch
@@ -281,8 +279,7 @@ namespace RoofFlash
                 d = new DirectoryInfo(sdCardPath + "Jobs/");
                 foreach (var file in d.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
                 {
-                    RetrievingfileNames = file.Name;
-                    JobItems.Add(RetrievingfileNames);
+                    JobItems.Add(file.Name);
                 }
 
                 adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, JobItems);

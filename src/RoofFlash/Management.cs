@@ -79,8 +79,7 @@ namespace RoofFlash
 			System.IO.DirectoryInfo dirImageBtn = new System.IO.DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Images/");
 			foreach(System.IO.DirectoryInfo curFile in dirImageBtn.GetDirectories())
 			{    
-				string newStrBtn = curFile.Name;
-				list.Add(newStrBtn);
+				list.Add(curFile.Name);
 			}
 
 			var adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, list);

@@ -141,11 +141,9 @@ namespace RoofFlash
 
 			// Throws if the Jobs folder does not exist; each subfolder name is one job number.
 			DirectoryInfo dir = new DirectoryInfo(Android.OS.Environment.ExternalStorageDirectory.Path + "/documents/ExactFlashing/Jobs/");
-			string fileName;
 			foreach (DirectoryInfo file in dir.GetDirectories("*.*", SearchOption.TopDirectoryOnly))
 			{
-				fileName = file.Name;
-				items.Add(fileName);
+				items.Add(file.Name);
 
 			}
 
