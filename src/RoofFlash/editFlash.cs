@@ -175,7 +175,7 @@ namespace RoofFlash
 				GlobalVariables.spinJobNumbersEditing.Visibility = ViewStates.Visible;
 				// Count is the number of items in the job spinner; zero means no job folders
 				// exist.
-				if ((GlobalVariables.spinJobNumbers.Count <= 0))
+				if (GlobalVariables.spinJobNumbers.Count <= 0)
 				{
 					new AlertDialog.Builder(this)
 .SetTitle("Error")
@@ -188,7 +188,7 @@ namespace RoofFlash
 .Show();
 					return;
 				}
-				if ((GlobalVariables.itemsValue))
+				if (GlobalVariables.itemsValue)
 				{
 					// items2 is shared with adapterJobNo, so clearing it drops stale names from a
 					// job that had none.
@@ -275,7 +275,7 @@ namespace RoofFlash
 
 
 
-				if ((GlobalVariables.spinJobNumbers.Count <= 0))
+				if (GlobalVariables.spinJobNumbers.Count <= 0)
 				{
 					new AlertDialog.Builder(this)
 .SetTitle("Error")
@@ -346,7 +346,7 @@ namespace RoofFlash
 			{
 
 
-				if ((GlobalVariables.spinJobNumbersEditing.Count <= 0))
+				if (GlobalVariables.spinJobNumbersEditing.Count <= 0)
 				{
 					new AlertDialog.Builder(this)
 .SetTitle("Error")
@@ -374,7 +374,7 @@ namespace RoofFlash
 			{
 
 
-				if ((GlobalVariables.spinJobNumbersEditing.Count <= 0))
+				if (GlobalVariables.spinJobNumbersEditing.Count <= 0)
 				{
 					new AlertDialog.Builder(this)
 .SetTitle("Error")

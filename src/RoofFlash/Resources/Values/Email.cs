@@ -456,8 +456,8 @@ namespace RoofFlash.Resources.Values
                         {
                             // This means we have a new flashing
                             EmailFlashes.Add(flash);
-                            EmailFlashes.Last<EmailFlash>().flashingDims.Add(Dims);
-                            EmailFlashes.Last<EmailFlash>().flashingDims.Last<FlashingDims>().AddNoOffLengthRef(graph1.NumberOf, graph1.Length, graph1.Reference);
+                            EmailFlashes.Last().flashingDims.Add(Dims);
+                            EmailFlashes.Last().flashingDims.Last().AddNoOffLengthRef(graph1.NumberOf, graph1.Length, graph1.Reference);
 
                         }
 
